@@ -1,0 +1,110 @@
+using UnityEngine;
+
+/// <summary>
+/// Scales the HUD for narrow aspect ratios and with camera zoom, and refreshes the alignment
+/// containers after a resolution change.
+/// </summary>
+public class HUDScaler : MonoBehaviour
+{
+    public static Vector2 ReferenceResolution = new(1920, 1080);
+    
+    public Camera Camera;
+
+    private float _defaultCamSize;
+    
+    private float _lastSize;
+    private Vector2 _lastResolution;
+    
+    private HudAlignContainer[] _containers;
+    private HudAlignVertical[] _containersVerticals;
+
+    private void Awake()
+    {
+        // Publishes the HUD depth before anything else reads Utility.HudZOffset.
+        Utility.HudZOffset = transform.localPosition.z;
+        
+        transform.localScale = Vector3.one;
+
+        // A half-height of 540 makes one world unit equal one pixel at the 1080 reference height.
+        Camera.orthographicSize = ReferenceResolution.y/2;
+
+        _defaultCamSize = Camera.orthographicSize;
+        
+        _lastSize = _defaultCamSize;
+        
+        
+        // Passing true also finds inactive containers, so they get the camera and refresh later.
+        _containers = FindObjectsOfType<HudAlignContainer>(true);
+        _containersVerticals = FindObjectsOfType<HudAlignVertical>(true);
+        
+        for (int i = 0; i < _containers.Length; i++)
+        {
+            _containers[i].Camera = Camera;
+        }
+
+        for (int i = 0; i < _containersVerticals.Length; i++)
+        {
+            _containersVerticals[i].Camera = Camera;
+        }
+
+        ChangeResolution();
+    }
+
+    
+    private void Update()
+    {
+        if (_lastResolution != new Vector2(Screen.width, Screen.height))
+        {
+            ChangeResolution();
+        }
+
+        // Zoom scaling replaces the aspect scale set by ChangeResolution; whichever ran last
+        // decides localScale.
+        if (Mathf.Abs(Camera.orthographicSize - _lastSize) > .001f)
+        {
+            Resize();
+        }
+    }
+
+    private void Resize()
+    {
+        _lastSize = Camera.orthographicSize;
+        
+        // Doubling the orthographic size to 1080 gives scale 2, keeping the HUD the same size on
+        // screen.
+        var scaler = _lastSize / _defaultCamSize;
+
+        transform.localScale = Vector3.one * scaler;
+    }
+
+    private void ChangeResolution()
+    {
+        float screenScale = Screen.width / (float)Screen.height;
+        float referenceScale = (ReferenceResolution.x / ReferenceResolution.y);
+
+        if (screenScale < referenceScale)
+        {
+            float heightScale = (ReferenceResolution.y / Screen.height);
+
+            float scale = ((Screen.width/ReferenceResolution.x) * heightScale);
+            
+            transform.localScale = Vector3.one * scale;
+        }
+        else
+        {
+            transform.localScale = Vector3.one;
+        }
+        
+        _lastResolution = new Vector2(Screen.width, Screen.height);
+
+        for (int i = 0; i < _containers.Length; i++)
+        {
+            _containers[i].Refresh();
+        }
+
+        for (int i = 0; i < _containersVerticals.Length; i++)
+        {
+            _containersVerticals[i].Refresh();
+        }
+    }
+}
