@@ -295,7 +295,7 @@ public class BoardController : BaseInputHandler
         return new Vector2Int();
     }
 
-    private void Remove(UpgradeCard card)
+    public void Remove(UpgradeCard card)
     {
         for (int y = 0; y < Utility.GridMaxSize; y++)
         {

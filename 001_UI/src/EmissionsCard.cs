@@ -175,9 +175,9 @@ public class EmissionsCard : CardBase
         }
 
         // Clamping means CurrentEmissions <= 0 here means exactly zero.
-        if (_gameManager.CurrentRound > 10 && CurrentEmissions <= 0 && !BeeServices.AchievementComplete(AchievementNames.Achievement_hero_earth))
+        if (_gameManager.CurrentRound > 10 && CurrentEmissions <= 0 && !BeeServices.AchievementComplete(AchievementNames.ZeroEmissions))
         {
-            BeeServices.UnlockAchievement(AchievementNames.Achievement_hero_earth);
+            BeeServices.UnlockAchievement(AchievementNames.ZeroEmissions);
         }
     }
 

@@ -82,5 +82,40 @@ public class EventCardSO : ScriptableObject
     
     public void LoadFromResponseData(EventResponseData data)
     {
+        // An empty cell gives an effect of type None with no target cards, as the asset would hold.
+        CardSpecialEffect ParseEffect(string cell)
+        {
+            var effects = new System.Collections.Generic.List<CardSpecialEffect>();
+            UpgradeCardSO.ParseEffect(cell, effects, data.ID);
+            CardSpecialEffect effect = effects.Count > 0 ? effects[0] : new CardSpecialEffect();
+            effect.TargetCardID ??= new int[0];
+            return effect;
+        }
+
+        Id = data.ID;
+        NameLocKey = "card_name/" + data.Key;
+        if (!System.Enum.TryParse(data.Category, out EventSubsector))
+        {
+            Debug.LogError("Unknown event category:" + data.Category + ". ID:" + Id);
+        }
+        if (!System.Enum.TryParse(data.Rarity, out Rarity))
+        {
+            Debug.LogError("Unknown rarity name:" + data.Rarity + ". ID:" + Id);
+        }
+        Duration = data.EffectTime;
+        Repetition = data.Repetitions;
+        EffectsEveryRound = ParseEffect(data.Effect_every_round);
+        EffectAfterDuration = ParseEffect(data.Effect_after_expired);
+        EffectAfterSolved = ParseEffect(data.Effect_after_solved);
+        EffectInsolvency = ParseEffect(data.Effect_insolvency);
+        EventSolutions = UpgradeCardSO.ParseResource(data.Solution);
+        EmissionThreshold = data.EmissionThreshold;
+        // The span is written "min-max", for example "100-9999".
+        string[] span = data.EmissionsSpan.Split('-');
+        EmissionsMin = int.Parse(span[0]);
+        EmissionsMax = int.Parse(span[1]);
+        InitialChance = data.InitialChance;
+        ChanceStartSeason = data.ChanceStarts;
+        Repeatable = data.Repeatable;
     }
 }

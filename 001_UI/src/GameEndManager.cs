@@ -103,45 +103,45 @@ public class GameEndManager : MonoBehaviour
             SaveManager.GamesWon++;
             var winCard = endCard as UpgradeCard;
             
-            BeeServices.UnlockAchievement(AchievementNames.Win);
+            BeeServices.UnlockAchievement(AchievementNames.ClimateWinner);
 
             if (GameSettings.HardcoreModeOn)
             {
-                BeeServices.UnlockAchievement(AchievementNames.HardcoreWin);
+                BeeServices.UnlockAchievement(AchievementNames.WinHardcore);
                 // The hardcore threshold is 80 rounds. The normal FastWin threshold is 60.
                 if (rounds <= 80)
-                    BeeServices.UnlockAchievement(AchievementNames.HardcoreFastWin);
+                    BeeServices.UnlockAchievement(AchievementNames.WinHardcore80Rounds);
             }
             
             if (rounds <= 60)
-                BeeServices.UnlockAchievement(AchievementNames.FastWin);
+                BeeServices.UnlockAchievement(AchievementNames.Win60Rounds);
             // Each threshold is checked on its own, so a 55-round win unlocks FastWin and SlowWin
             // together.
             if (rounds <= 90)
-                BeeServices.UnlockAchievement(AchievementNames.SlowWin);
+                BeeServices.UnlockAchievement(AchievementNames.Win90Rounds);
             // These checks also overlap. A last tipping point of 0 unlocks OnealZero, ZeroZero and
             // Zero.
             if (gameManager.EmissionCard.GetLastTippingPoint() < 3)
-                BeeServices.UnlockAchievement(AchievementNames.OnealZero);
+                BeeServices.UnlockAchievement(AchievementNames.WinBefore3rdPoint);
             if (gameManager.EmissionCard.GetLastTippingPoint() < 2)
-                BeeServices.UnlockAchievement(AchievementNames.ZeroZero);
+                BeeServices.UnlockAchievement(AchievementNames.WinBefore2ndPoint);
             if (gameManager.EmissionCard.GetLastTippingPoint() < 1)
-                BeeServices.UnlockAchievement(AchievementNames.Zero);
+                BeeServices.UnlockAchievement(AchievementNames.WinBefore1stPoint);
             if (gameManager.EmissionCard.GetLastTippingPoint() >= 7)
-                BeeServices.UnlockAchievement(AchievementNames.OnetowinAchievement);
+                BeeServices.UnlockAchievement(AchievementNames.WinDespite7thPoint);
 
             if (winCard.Data.Id == gameManager.InitData.Industry22Id)
-                BeeServices.UnlockAchievement(AchievementNames.CarbonLibreFast);
+                BeeServices.UnlockAchievement(AchievementNames.WinIndustry);
             if (winCard.Data.Id == gameManager.InitData.Ecosystems22Id)
-                BeeServices.UnlockAchievement(AchievementNames.EcofoodFast);
+                BeeServices.UnlockAchievement(AchievementNames.WinEcosystems);
             if (winCard.Data.Id == gameManager.InitData.EcosymbiosisId)
-                BeeServices.UnlockAchievement(AchievementNames.EcosymbiosisFast);
+                BeeServices.UnlockAchievement(AchievementNames.WinEcosymbiosis);
             if (winCard.Data.Id == gameManager.InitData.NewPlanetId)
-                BeeServices.UnlockAchievement(AchievementNames.NewEarthFast);
+                BeeServices.UnlockAchievement(AchievementNames.WinNewPlanet);
             if (winCard.Data.Id == gameManager.InitData.NoTechId)
-                BeeServices.UnlockAchievement(AchievementNames.NoTechFast);
+                BeeServices.UnlockAchievement(AchievementNames.WinNoTech);
             if (winCard.Data.Id == gameManager.InitData.ThermostatId)
-                BeeServices.UnlockAchievement(AchievementNames.ThermoFast);
+                BeeServices.UnlockAchievement(AchievementNames.WinThermostat);
 
             // The leaderboard depends on the win card's sector and on hardcore mode. The score
             // submitted is the round count.
@@ -153,22 +153,22 @@ public class GameEndManager : MonoBehaviour
             
             if (rounds <= 90 && gameManager.IsCardOnBoard(gameManager.InitData.GeneticsId))
             {
-                BeeServices.UnlockAchievement(AchievementNames.Genetics);
+                BeeServices.UnlockAchievement(AchievementNames.WinGenetics);
             }
             
             if (rounds <= 90 && gameManager.IsCardOnBoard(gameManager.InitData.VRId))
             {
-                BeeServices.UnlockAchievement(AchievementNames.VR);
+                BeeServices.UnlockAchievement(AchievementNames.WinVR);
             }
             
             if (gameManager.RoundsWith3Fracking >= 50)
             {
-                BeeServices.UnlockAchievement(AchievementNames.Fracking);
+                BeeServices.UnlockAchievement(AchievementNames.WinFracking);
             }
             
             if (!gameManager.Industry20Destroyed)
             {
-                BeeServices.UnlockAchievement(AchievementNames.ClickWin);
+                BeeServices.UnlockAchievement(AchievementNames.Win20thCentury);
             }
         }
 
@@ -181,17 +181,17 @@ public class GameEndManager : MonoBehaviour
         switch (winCardSector)
         {
             case ESectorType.Industry:
-                return GameSettings.HardcoreModeOn ? LeaderboardNames.CarbonizeHcIndustry : LeaderboardNames.CarbonizeIndustry;
+                return GameSettings.HardcoreModeOn ? LeaderboardNames.HCIndustry : LeaderboardNames.IndustryWinLeaderboard;
             case ESectorType.People:
-                return GameSettings.HardcoreModeOn ? LeaderboardNames.CarbonizeHcPeople : LeaderboardNames.CarbonizePeople;
+                return GameSettings.HardcoreModeOn ? LeaderboardNames.HCPeople : LeaderboardNames.PeopleWinLeaderboard;
             case ESectorType.Ecosystems:
-                return GameSettings.HardcoreModeOn ? LeaderboardNames.CarbonizeHcEcosystems : LeaderboardNames.CarbonizeEcosystems;
+                return GameSettings.HardcoreModeOn ? LeaderboardNames.HCEcosystems : LeaderboardNames.EcosystemsWinLeaderboard;
             case ESectorType.Science:
-                return GameSettings.HardcoreModeOn ? LeaderboardNames.CarbonizeHcScience : LeaderboardNames.CarbonizeScience;
+                return GameSettings.HardcoreModeOn ? LeaderboardNames.HCScience : LeaderboardNames.ScienceWinLeaderboard;
             default:
                 // An unlisted sector always goes to the normal Industry board, even in hardcore
                 // mode.
-                return LeaderboardNames.CarbonizeIndustry;
+                return LeaderboardNames.IndustryWinLeaderboard;
         }
     }
 

@@ -300,8 +300,8 @@ public class GameManager : MonoBehaviour
             // The AchievementComplete guard avoids unlocking it again.
             if (tick >= 70 && tick <= 73)
             {
-                if (!(BeeServices.AchievementComplete(AchievementNames.TimeTravel_OneYearInAMinute)))
-                    BeeServices.UnlockAchievement(AchievementNames.TimeTravel_OneYearInAMinute);
+                if (!(BeeServices.AchievementComplete(AchievementNames.ClimateExplorer)))
+                    BeeServices.UnlockAchievement(AchievementNames.ClimateExplorer);
             }
         }
 
@@ -404,7 +404,7 @@ public class GameManager : MonoBehaviour
                 {
                     BeeServices.SetGlobalStat(StatNames.WinAggregate_Stat, 1);
                     BeeServices.SetStat(StatNames.WinStreak_Stat, SaveManager.MaxStreak);
-                    BeeServices.IncrementAchievement(AchievementNames.WinningStreak_SettingAPatternForVictory, 1, SaveManager.MaxStreak, 20);
+                    BeeServices.IncrementAchievement(AchievementNames.WinStreak, 1, SaveManager.MaxStreak, 20);
                 }
             }
         }
@@ -422,7 +422,7 @@ public class GameManager : MonoBehaviour
         _acceptInput = false;
 
         SoundManager.FadeOutMusic(3f);
-        SoundManager.Play( won ? EAudioClip.G_game_win : EAudioClip.G_game_lose );
+        SoundManager.Play( won ? EAudioClip.G_WIN : EAudioClip.G_LOOSE );
 
         string easterEgg = string.Empty;
 
@@ -962,7 +962,7 @@ public class GameManager : MonoBehaviour
                 allSectorsHaveCards = false;
         }
         if(allSectorsHaveCards)
-            BeeServices.UnlockAchievement( AchievementNames.ProgressMastery_DevelopingAHolisticStrategy );
+            BeeServices.UnlockAchievement( AchievementNames.AllSectors );
     }
 
     public void ReplaceUpgradeCard(UpgradeCard card, int replacementID)

@@ -141,7 +141,7 @@ public class MainMenuManager : MonoBehaviour {
                 start = worldMousePos;
             }
             // Integer Random.Range excludes the max, so this emits 1 or 2 particles.
-            Particles.Emit(start , PartEndPoint.position + rand, Random.Range(1, 3));
+            Particles.Emit(start , PartEndPoint.position + rand, Random.Range(1, 3), false);
         }
     }
 

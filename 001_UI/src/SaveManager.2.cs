@@ -52,7 +52,7 @@ public class SaveManager
             BeeServices.SetStat(StatNames.ClimateBuilder_Stat, DiscoveredCards.Count);
             if (DiscoveredCards.Count <= 30)
             {
-                BeeServices.IncrementAchievement(AchievementNames.BuildSomething, 1, DiscoveredCards.Count, 30);
+                BeeServices.IncrementAchievement(AchievementNames.ClimateBuilder, 1, DiscoveredCards.Count, 30);
             }
 
             BeeServices.IncrementAchievement(AchievementNames.AllCards, 1, DiscoveredCards.Count, totalCardCount);
@@ -62,7 +62,7 @@ public class SaveManager
         {
             SectorCardsDiscovered.Add(sectorType);
             BeeServices.SetStat(StatNames.SectorCards_Stat, SectorCardsDiscovered.Count);
-            BeeServices.IncrementAchievement(AchievementNames.AllEcosystemsCards, 1, SectorCardsDiscovered.Count, 4);
+            BeeServices.IncrementAchievement(AchievementNames.AllSectors, 1, SectorCardsDiscovered.Count, 4);
         }
         return addResult;
     }
@@ -78,7 +78,7 @@ public class SaveManager
             DiscoveredWinCards.Add(id);
             BeeServices.SetStat(StatNames.WinAll_Stat, DiscoveredWinCards.Count);
             
-            BeeServices.IncrementAchievement(AchievementNames.AllWinCards, 1, DiscoveredWinCards.Count, 6);
+            BeeServices.IncrementAchievement(AchievementNames.WinAll, 1, DiscoveredWinCards.Count, 6);
         }
     }
 
@@ -105,8 +105,8 @@ public class SaveManager
         BeeServices.SetStat(StatNames.Crises_Stat, NumCrisesMitigated);
         BeeServices.SetGlobalStat(StatNames.CrisesAggregated_Stat, 1);
         
-        BeeServices.IncrementAchievement(AchievementNames.TwentyCrises, 1, NumCrisesMitigated, 20);
-        BeeServices.IncrementAchievement(AchievementNames.HundredCrises, 1, NumCrisesMitigated, 100);
+        BeeServices.IncrementAchievement(AchievementNames.Crises20, 1, NumCrisesMitigated, 20);
+        BeeServices.IncrementAchievement(AchievementNames.Crises100, 1, NumCrisesMitigated, 100);
     }
 
     public static void TippingPointReached(int i)

@@ -14,6 +14,7 @@ public class SectorSaveData
     public float AccumEmissions;
     public bool FirstCardGenerated;
     public float Timer;
+    public int UpgradingID;
 }
 
 [System.Serializable]

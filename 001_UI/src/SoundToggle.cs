@@ -16,7 +16,7 @@ public class SoundToggle : MonoBehaviour
     public Sprite SpriteOff;
     public Image Image;
     public SpriteRenderer SpriteRenderer;
-    public Button Button;
+    public UnityEngine.UI.Button Button;
     public ButtonWithDownState ButtonHUD;
     public Color ColorOn;
     public Color ColorOff;

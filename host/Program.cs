@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main()
+    {
+        Scenes.LoadData();
+        Scenes.RegisterAll();
+
+        string line;
+        while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            if (!Commands.Run(line))
+            {
+                break;
+            }
+        }
+    }
+}
