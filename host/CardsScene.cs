@@ -64,7 +64,7 @@ public static class CardsScene
         PauseMenu pauseMenu = PauseMenu(hud.transform, hudCamera, hamburger);
         GameEndManager gameEnd = GameEnd(hud.transform);
         CardSnapshotUtil snapshots = Snapshots(world);
-        TutorialManager tutorial = Tutorial(world, hud.transform, mainCamera, time, sectors[0], emissions, leftInfoPanel);
+        TutorialManager tutorial = Tutorial(world, hud.transform, mainCamera, time, sectors[0], leftInfoPanel);
         DebugCanvas debug = DebugPanels(hud.transform);
 
         GameManager gm = Add<GameManager>("GameManager");
@@ -93,7 +93,6 @@ public static class CardsScene
         gm.PauseMenu = pauseMenu;
         gm.GameEnd = gameEnd;
         gm.HamburgerButton = hamburger;
-        gm.CardBoughtEvent = new UnityEngine.Events.UnityEvent();
 
         hamburger.GetComponent<ButtonWithDownState>().OnSelect.AddListener(gm.PauseGame);
         debug.GameManager = gm;
@@ -147,9 +146,9 @@ public static class CardsScene
         sector.Data = Scenes.Sector(type);
         Set(sector, "loadingBar", LoadingBar(sector.transform, 0, -GridY * 0.8f, 2 * GridX));
 
-        sector.ActiveArea = new SectorActiveArea();
-        sector.ActiveArea.AreaHighlight = Add<ActiveAreaBackground>(type + "Area", board.transform, 0, 0, 50);
-        Set(sector.ActiveArea.AreaHighlight, "spriteRenderer", sector.ActiveArea.AreaHighlight.gameObject.AddComponent<SpriteRenderer>());
+        SpriteRenderer area = Sprite(type + "Area", board.transform);
+        sector.ActiveArea.AreaHighlight = area.gameObject.AddComponent<ActiveAreaBackground>();
+        Set(sector.ActiveArea.AreaHighlight, "spriteRenderer", area);
         for (int row = -1; row >= -2; row--)
         {
             for (int column = firstColumn; column < firstColumn + 3; column++)
@@ -171,9 +170,7 @@ public static class CardsScene
     private static ResourcesController ResourceCards(Transform world, BoardController board, Camera hudCamera)
     {
         ResourcesController controller = Add<ResourcesController>("Resources", world);
-        controller.Resources = new List<ResourceCard>();
-        GameObject particle = Sprite("ResourceParticle", null, 0, 0, 30, 30).gameObject;
-        EngineLoop.MarkPrefab(particle);
+        GameObject particle = Prefab(Sprite("ResourceParticle", null, 0, 0, 30, 30)).gameObject;
         for (int i = 0; i < ResourceOrder.Length; i++)
         {
             Vector3 position = board.GetPos(-6 + i, 2);
@@ -197,7 +194,6 @@ public static class CardsScene
         CardParts(counter, Utility.CardWidth, Utility.CardHeight);
         counter.TimeSinceStart = Text("Rounds", counter.transform, 0, 0, "000");
         counter.FillSprite = Sprite("Fill", counter.transform, 0, 0, 120, 120);
-        counter.OnRoundChanged = new UnityEngine.Events.UnityEvent();
         return counter;
     }
 
@@ -206,7 +202,6 @@ public static class CardsScene
         Vector3 position = board.GetPos(-1, 2);
         EventArea area = Add<EventArea>("EventArea", world);
         area.NumSlots = 12;
-        area.OnEventAdded = new UnityEngine.Events.UnityEvent();
         area.EventSlot = Prefab(Sprite("EventSlot", null, position.x, position.y, Utility.CardWidth, Utility.CardHeight));
         area.EventSlotFadeOut = Prefab(Sprite("EventSlotFadeOut", null, position.x, position.y, Utility.CardWidth, Utility.CardHeight));
         return area;
@@ -224,7 +219,6 @@ public static class CardsScene
         card.EmissionsMask = Sprite("EmissionsBar", card.transform, 0, 0, width, 100).transform;
         card.HighLevelIndicator = Sprite("HighLevelIndicator", card.transform, 0, 0, 10, 120);
         card.CameraBackground = mainCamera.GetComponent<CameraBackground>();
-        card.OnEmissionChange = new UnityEngine.Events.UnityEvent();
 
         card.Particles = Add<EmissionParticles>("EmissionParticles", card.transform);
         card.Particles.ParticlePrefab = Prefab(Sprite("EmissionParticle", null, 0, 0, 20, 20)).gameObject;
@@ -300,7 +294,6 @@ public static class CardsScene
     private static TimeManager TimeControls(Transform hud)
     {
         TimeManager time = Add<TimeManager>("TimeManager", hud);
-        time.OnTimeScaleChange = new UnityEngine.Events.UnityEvent<float>();
         time.TimeButtonsPanel = Obj("TimeButtons", hud, 0, 480);
         ToggleGroup group = time.TimeButtonsPanel.AddComponent<ToggleGroup>();
         Toggle stop = Button<Toggle>("StopButton", time.TimeButtonsPanel.transform, -130, 0, time.StopTimer, HudPriority);
@@ -325,10 +318,7 @@ public static class CardsScene
     private static LeftInfoPanel LeftInfoPanel(Transform hud, Camera hudCamera)
     {
         LeftInfoPanel panel = Add<LeftInfoPanel>("LeftInfoPanel", hud, -960, 540);
-        panel.Priority = 2;
         Transform t = panel.transform;
-        panel.OnOpenEvent = new UnityEngine.Events.UnityEvent();
-        panel.OnHideEvent = new UnityEngine.Events.UnityEvent();
         Set(panel, "HudCamera", hudCamera);
         Set(panel, "BoxCollider", Box(panel.gameObject, 600, 1080, 300, -540));
         Set(panel, "PanelBackground", Sprite("PanelBackground", t, 300, -540, 600, 1080));
@@ -347,7 +337,6 @@ public static class CardsScene
         Set(panel, "TimerDock", timer);
 
         PayResourcesDock pay = Add<PayResourcesDock>("PayResourcesDock", t);
-        pay.OnResChange = new UnityEngine.Events.UnityEvent();
         ButtonWithDownState confirm = Button<ButtonWithDownState>("ConfirmButton", pay.transform, 300, -960, null, HudPriority, 300, 80);
         Set(pay, "confirmButton", confirm);
         Set(pay, "confirmButtonText", Text("ConfirmLabel", confirm.transform));
@@ -384,7 +373,6 @@ public static class CardsScene
         CoinPriceDisplay coin = Add<CoinPriceDisplay>(name, parent, x, -850);
         coin.Priority = HudPriority;
         Box(coin.gameObject, 140, 140);
-        coin.Tapped = new UnityEngine.Events.UnityEvent();
         coin.FillSprite = Sprite("Fill", coin.transform, 0, 0, 140, 140);
         coin.RedSprite = Sprite("Red", coin.transform, 0, 0, 140, 140);
         coin.LineSprite = Sprite("Line", coin.transform, 0, 0, 140, 140);
@@ -406,7 +394,6 @@ public static class CardsScene
         UpgradeCardUI card = Add<UpgradeCardUI>("UpgradeCardUI", null);
         card.gameObject.layer = UiLayer;
         card.Priority = HudPriority;
-        card.transform.localScale = Vector3.one * (152f / Utility.CardWidth);
         Set(card, "boxCollider", Box(card.gameObject, Utility.CardWidth, Utility.CardHeight));
         Set(card, "highlight", Sprite("Highlight", card.transform, 0, 0, Utility.CardWidth + 20, Utility.CardHeight + 20));
         Set(card, "upgradeCardGfx", UpgradeCardGfx(card.transform));
@@ -439,7 +426,7 @@ public static class CardsScene
         card.transform.localPosition = new Vector3(-300, 0);
         Set(popup, "eventCard", card);
         popup.DescriptionText = Loc("TippingPointText", popup.transform, 150, 100, "tipping_points/tipping_point_0");
-        popup.InfoButton = Button<ButtonWithDownState>("TippingPointInfoButton", popup.transform, 150, -150, null, PopupPriority + 5);
+        popup.InfoButton = Button<ButtonWithDownState>("TippingPointInfoButton", popup.transform, 150, -150, null, PopupPriority + 5, 200, 60, "ui/encyclopedia");
         Button<ButtonWithDownState>("TippingPointCloseButton", popup.transform, 150, -270, popup.Close, PopupPriority + 5, 200, 60, "ui/close");
         popup.gameObject.SetActive(false);
         return popup;
@@ -557,12 +544,11 @@ public static class CardsScene
     /// emissions bar and the goal. Build wires the parts that call the GameManager.
     /// </summary>
     private static TutorialManager Tutorial(Transform world, Transform hud, Camera mainCamera, TimeManager time,
-        SectorCard industry, EmissionsCard emissions, LeftInfoPanel leftInfoPanel)
+        SectorCard industry, LeftInfoPanel leftInfoPanel)
     {
         TutorialManager tutorial = Add<TutorialManager>("TutorialManager", world);
         tutorial.Priority = 99;
         Transform t = tutorial.transform;
-        tutorial.OnEndEvent = new UnityEngine.Events.UnityEvent();
         tutorial.CameraMovement = mainCamera.GetComponent<CameraMovement>();
         tutorial.TimeManager = time;
         tutorial.WorldOverlay = Sprite("WorldOverlay", t, 0, 0, 20000, 20000).gameObject;
@@ -577,7 +563,7 @@ public static class CardsScene
         tutorial.IndustryArrow = Sprite("IndustryArrow", t, industry.transform.position.x, industry.transform.position.y + GridY, 80, 120);
 
         Vector3 cardSize = new Vector3(Utility.CardWidth, Utility.CardHeight, 1);
-        Vector3 top = industry.transform.position + Vector3.up * GridY * 2f;
+        Vector3 top = industry.transform.position + Vector3.up * GridY;
         TutorialPart welcome = Part(t, "tutorial/intro_1", top, cardSize * 3f);
         TutorialPart coins = Part(t, "tutorial/intro_3", top, cardSize * 3f);
         coins.TargetCam = industry.transform;
@@ -589,7 +575,6 @@ public static class CardsScene
         leftInfoPanel.OnHideEvent.AddListener(tutorial.ResumeTutorials);
         TutorialPart building = Part(t, "tutorial/intro_2", top, cardSize * 3f);
         TutorialPart emissionsBar = Part(t, "tutorial/intro_5", top, new Vector3(4158, 200, 1));
-        emissionsBar.TargetCam = emissions.transform;
         TutorialPart win = Part(t, "tutorial/intro_6", top, cardSize * 3f);
         tutorial.Parts = new[] { welcome, coins, build, building, emissionsBar, win };
 
@@ -609,7 +594,6 @@ public static class CardsScene
     private static TutorialPart Part(Transform parent, string term, Vector3 position, Vector3 maskScale)
     {
         TutorialText text = Add<TutorialText>("TutorialText", parent, position.x, position.y, -100);
-        text.OnClick = new UnityEngine.Events.UnityEvent();
         text.Term = term;
         text.gameObject.AddComponent<TextMeshPro>();
         text.Localize = text.gameObject.AddComponent<I2.Loc.Localize>();

@@ -7,8 +7,10 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The player's commands, one a line; frames of 0.02 s. NAME is a GameObject name, NAME:N the N-th
-/// active match counting from 1; where a point is asked for, "X,Y" gives screen pixels instead.
+/// The player's commands, one a line (a line starting with # is skipped); frames of 0.02 s. NAME is
+/// a GameObject name, NAME:N the N-th active match counting from 1; for tap, drag and scroll "X,Y"
+/// gives a point in screen pixels instead. Besides PLAN.md's commands, "scroll NAME DELTA" turns
+/// the mouse wheel over NAME.
 /// </summary>
 public static class Commands
 {
@@ -247,7 +249,13 @@ public static class Commands
             return;
         }
 
-        Console.WriteLine(go.name + (go.activeInHierarchy ? " active" : " inactive") + " at " + Format(SceneKit.ScreenPos(go)));
+        Vector3 world = go.transform.position;
+        Console.WriteLine(go.name + (go.activeInHierarchy ? " active" : " inactive") + " at " + Format(SceneKit.ScreenPos(go))
+            + " world (" + Mathf.RoundToInt(world.x) + ", " + Mathf.RoundToInt(world.y) + ", " + Mathf.RoundToInt(world.z) + ")");
+        foreach (UnityEngine.UI.Slider slider in go.GetComponentsInChildren<UnityEngine.UI.Slider>(true))
+        {
+            Console.WriteLine("  " + slider.name + " value " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
+        }
         foreach (TMP_Text text in go.GetComponentsInChildren<TMP_Text>(true))
         {
             Console.WriteLine("  " + text.name + (text.gameObject.activeInHierarchy ? "" : " (inactive)") + ": " + text.text.Replace("\n", "\\n"));

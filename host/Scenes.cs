@@ -25,7 +25,10 @@ public static class Scenes
 
     public static void RegisterAll()
     {
+        SceneManager.RegisterScene("MainMenu", MenuScene.Build);
         SceneManager.RegisterScene("Cards", CardsScene.Build);
+        SceneManager.RegisterScene("Encyclopedia", EncyclopediaScene.Build);
+        SceneManager.RegisterScene("Help", HelpScene.Build);
         PreviewScene.Register();
     }
 
@@ -42,7 +45,6 @@ public static class Scenes
         {
             UpgradeCardSO card = ScriptableObject.CreateInstance<UpgradeCardSO>();
             card.LoadFromResponseData(row);
-            card.Init();
             cards.Add(card);
         }
         CardData.Cards = cards.ToArray();
@@ -67,7 +69,6 @@ public static class Scenes
         {
             SectorCardSO sector = ScriptableObject.CreateInstance<SectorCardSO>();
             sector.CardData = CardData;
-            sector.Cards = new List<UpgradeCardSO>();
             sector.Background1 = SceneKit.Blank();
             sector.Background2 = SceneKit.Blank();
             sector.DefaultCardIllustration = SceneKit.Blank();

@@ -62,7 +62,15 @@ namespace DG.Tweening
                 Tween tween = _tweens[i];
                 if (tween.Active && tween.Parent == null)
                 {
-                    tween.Update(scaledDelta);
+                    try
+                    {
+                        tween.Update(scaledDelta);
+                    }
+                    catch (Exception e)
+                    {
+                        tween.Kill();
+                        Debug.LogException(e);
+                    }
                 }
             }
             _tweens.RemoveAll(tween => !tween.Active || tween.Parent != null);

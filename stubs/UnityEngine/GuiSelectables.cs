@@ -49,9 +49,17 @@ namespace UnityEngine.UI
             set => _onClick = value;
         }
 
-        /// <summary>A click reaches onClick only while the button is active and interactable.</summary>
+        /// <summary>A click reaches onClick only while the button is active, interactable and on an enabled canvas.</summary>
         public void OnPointerClick(PointerEventData eventData)
         {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                Canvas canvas = t.GetComponent<Canvas>();
+                if (canvas != null && !canvas.enabled)
+                {
+                    return;
+                }
+            }
             if (isActiveAndEnabled && IsInteractable())
             {
                 _onClick.Invoke();
@@ -63,7 +71,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         private float _value;
         private SliderEvent _onValueChanged = new SliderEvent();
@@ -91,6 +99,19 @@ namespace UnityEngine.UI
                 _value = clamped;
                 _onValueChanged.Invoke(clamped);
             }
+        }
+
+        public void OnPointerDown(PointerEventData eventData)
+        {
+            OnDrag(eventData);
+        }
+
+        /// <summary>The handle follows the pointer along the slider's width (world units are screen pixels).</summary>
+        public void OnDrag(PointerEventData eventData)
+        {
+            RectTransform rect = (RectTransform)transform;
+            float left = rect.position.x + rect.rect.xMin * rect.lossyScale.x;
+            value = minValue + (maxValue - minValue) * (eventData.position.x - left) / (rect.rect.width * rect.lossyScale.x);
         }
 
         public class SliderEvent : UnityEvent<float>
