@@ -96,7 +96,7 @@ public static class CardsScene
 
         hamburger.GetComponent<ButtonWithDownState>().OnSelect.AddListener(gm.PauseGame);
         debug.GameManager = gm;
-        tutorial.OnEndEvent.AddListener(gm.SetPlaySpeed);
+        tutorial.OnEndEvent.AddListener(time.ResumeAfterTutorial);
         tutorial.Parts[2].OnEnd.AddListener(gm.SetOnlyIndustryInteractable);
         tutorial.Parts[5].OnEnd.AddListener(() => gm.SetInteractability(true));
     }
@@ -523,6 +523,10 @@ public static class CardsScene
         sound.ChillLoopHC = Source("ChillLoopHC", sound.transform, "M_Amb_Loop_HC");
         sound.MidLoopHC = Source("MidLoopHC", sound.transform, "M_Mid_Loop_HC");
         sound.IntenseLoopHC = Source("IntenseLoopHC", sound.transform, "M_beat_intense_Loop_HC");
+        foreach (AudioSource music in new[] { sound.ChillLoop, sound.IntenseLoop, sound.ChillLoopHC, sound.MidLoopHC, sound.IntenseLoopHC })
+        {
+            music.Play(); // the music loops play on awake
+        }
         sound.CoinPay = sources.GetRange((int)EAudioClip.G_Money_Spent_01, 3).ToArray();
         sound.CoinPayMore = sources.GetRange((int)EAudioClip.G_Money_Spent_04, 4).ToArray();
         sound.CardSelect = new[] { sources[(int)EAudioClip.I_Select], sources[(int)EAudioClip.I_Select_field_or_card] };

@@ -252,6 +252,11 @@ public static class Commands
         Vector3 world = go.transform.position;
         Console.WriteLine(go.name + (go.activeInHierarchy ? " active" : " inactive") + " at " + Format(SceneKit.ScreenPos(go))
             + " world (" + Mathf.RoundToInt(world.x) + ", " + Mathf.RoundToInt(world.y) + ", " + Mathf.RoundToInt(world.z) + ")");
+        foreach (AudioSource source in go.GetComponentsInChildren<AudioSource>(true))
+        {
+            Console.WriteLine("  " + source.name + " " + (source.isPlaying ? "playing " : "silent ") + (source.clip == null ? "" : source.clip.name)
+                + " volume " + source.volume.ToString("0.00", CultureInfo.InvariantCulture));
+        }
         foreach (UnityEngine.UI.Slider slider in go.GetComponentsInChildren<UnityEngine.UI.Slider>(true))
         {
             Console.WriteLine("  " + slider.name + " value " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));

@@ -29,6 +29,7 @@ public static class PreviewScene
         manager.English = english;
         manager.ShowEvents = events;
         manager.DetailCard = CardsScene.UpgradeCardGfx(manager.transform);
+        Set(manager.DetailCard, "star", null);
         manager.EventCard = CardsScene.EventCardObject(manager.transform);
     }
 }

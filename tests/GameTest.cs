@@ -12,12 +12,25 @@ public abstract class GameTest : IDisposable
 {
     private readonly TextWriter _console = Console.Out;
     private readonly StringWriter _output = new StringWriter();
-    protected readonly string DataPath = Directory.CreateTempSubdirectory("cardgame-test").FullName;
+    /// <summary>SaveManager keeps the first path it reads, so every test shares this folder, emptied after each.</summary>
+    protected static readonly string DataPath = Directory.CreateTempSubdirectory("cardgame-test").FullName;
 
     protected GameTest()
     {
         EngineLoop.Reset();
         Application.persistentDataPath = DataPath;
+        ForgetProfile();
+        GameSettings.HardcoreModeOn = false;
+        GameManager.LoadFromSaveFile = false;
+        I2.Loc.LocalizationManager.CurrentLanguage = "English";
+        Scenes.LoadData();
+        Scenes.RegisterAll();
+        Console.SetOut(_output);
+    }
+
+    /// <summary>Clears what the profile holds in memory, as a fresh start of the program has it.</summary>
+    protected static void ForgetProfile()
+    {
         SaveManager.DiscoveredCards.Clear();
         SaveManager.DiscoveredEvents.Clear();
         SaveManager.DiscoveredWinCards.Clear();
@@ -26,13 +39,7 @@ public abstract class GameTest : IDisposable
         SaveManager.NumCrisesMitigated = SaveManager.MaxTippingPointReached = 0;
         SaveManager.CurrentStreak = SaveManager.MaxStreak = SaveManager.GamesWon = SaveManager.CardsBuilt = 0;
         SaveManager.GameWon = SaveManager.ProfileLoaded = SaveManager.HCScreenSeen = false;
-        GameSettings.HardcoreModeOn = false;
         GameSettings.MusicVolume = GameSettings.SoundVolume = 1f;
-        GameManager.LoadFromSaveFile = false;
-        I2.Loc.LocalizationManager.CurrentLanguage = "English";
-        Scenes.LoadData();
-        Scenes.RegisterAll();
-        Console.SetOut(_output);
     }
 
     /// <summary>Marks every tutorial as seen, as a returning player's profile has it.</summary>
@@ -63,5 +70,6 @@ public abstract class GameTest : IDisposable
         Console.SetOut(_console);
         EngineLoop.Reset();
         Directory.Delete(DataPath, true);
+        Directory.CreateDirectory(DataPath);
     }
 }

@@ -19,6 +19,7 @@ public static class BeeServices
         if (AchievementComplete(achievementName)) return;
             
         _calledAchievements.Add(achievementName);
+        foreach (var canvas in Object.FindObjectsOfType<DebugAchievementsCanvas>()) canvas.ShowAchievementComplete(achievementName);
     }
 
     public static void IncrementAchievement(AchievementNames achievementName, int steps, int progress, int max)
@@ -26,10 +27,12 @@ public static class BeeServices
         if (AchievementComplete(achievementName)) return;
             
         int steamProgress = Mathf.CeilToInt((progress / (float) max) * 100);
+        foreach (var canvas in Object.FindObjectsOfType<DebugAchievementsCanvas>()) canvas.ShowAchievementIncremented(achievementName, steamProgress);
     }
 
     public static void SetStat(StatNames statName, int progress)
     {
+        foreach (var canvas in Object.FindObjectsOfType<DebugAchievementsCanvas>()) canvas.ShowStatIncremented(statName, progress);
     }
 
     public static void SetStat(StatNames statName, float progress)

@@ -1239,9 +1239,9 @@ public class GameManager : MonoBehaviour
                 return;
             }
             
-            Save();
-            
             BoardController.StopDrag(null);
+            
+            Save();
         }
     }
 }

@@ -79,6 +79,7 @@ public class UpgradeCard : TimedCard
         Data = data;
         Init(Data.GetName());
         gfx.Init(gameManager, data);
+        ShowInSector(false);
         endangeredWarning.color = gameManager.InitData.WarningColor;
         _endangeredBy.AddRange(gameManager.GetEndangeredBy(Data.Id));
         endangeredWarning.gameObject.SetActive(_endangeredBy.Count > 0);
@@ -206,7 +207,8 @@ public class UpgradeCard : TimedCard
     }
 
     /// <summary>
-    /// Outside its sector's area the card counts for nothing and is shown grey.
+    /// Outside its sector's area the card counts for nothing and is shown grey, as it is from
+    /// InitBasic until its sector takes it in.
     /// </summary>
     public void ShowInSector(bool inSector)
     {

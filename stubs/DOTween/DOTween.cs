@@ -38,6 +38,12 @@ namespace DG.Tweening
             return tween;
         }
 
+        /// <summary>Drops every tween, as a fresh start of play has none.</summary>
+        internal static void Reset()
+        {
+            _tweens.Clear();
+        }
+
         internal static void Kill(object target)
         {
             foreach (Tween tween in _tweens)

@@ -75,6 +75,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.Reset();
             Input.Reset();
+            DG.Tweening.DOTween.Reset();
             Application.QuitRequested = false;
             _initialized = false;
             Initialize();
