@@ -16,5 +16,9 @@ public static class Program
                 break;
             }
         }
+        if (Application.QuitRequested)
+        {
+            Console.WriteLine("the game asked to quit");
+        }
     }
 }

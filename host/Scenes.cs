@@ -30,6 +30,8 @@ public static class Scenes
         SceneManager.RegisterScene("Encyclopedia", EncyclopediaScene.Build);
         SceneManager.RegisterScene("Help", HelpScene.Build);
         PreviewScene.Register();
+        // The Steam bridge lives on its own object, as a store build's first scene holds it.
+        SceneManager.RegisterScene("Steam", () => SceneKit.Add<SteamManager>("SteamManager"));
     }
 
     public static void LoadData()

@@ -49,8 +49,9 @@ public class PreviewAndSteamTests : GameTest
         SteamManager.UnlockAchievement("WIN");
         Assert.Equal("", log.ToString());
 
-        Assert.False(SteamManager.Initialized);
+        Commands.Run("scene Steam");
         Assert.True(Application.QuitRequested);
+        Assert.False(SteamManager.Initialized);
         SteamManager.UnlockAchievement("WIN");
         SteamManager.SetStat("WinAll_Stat", 1);
         SteamManager.SetStat("Time", 1f);
