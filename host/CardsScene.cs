@@ -513,16 +513,16 @@ public static class CardsScene
         List<AudioSource> sources = new List<AudioSource>();
         foreach (EAudioClip clip in System.Enum.GetValues(typeof(EAudioClip)))
         {
-            sources.Add(Source("clip " + clip, sound.transform, clip.ToString()));
+            sources.Add(Source("clip " + clip, sound.transform, clip.ToString(), SoundManager.MusicVolume));
             clips.Add(sources[^1].clip);
         }
         sound.Clips = clips.ToArray();
         sound.Sources = sources.ToArray();
-        sound.ChillLoop = Source("ChillLoop", sound.transform, "M_Amb_Loop");
-        sound.IntenseLoop = Source("IntenseLoop", sound.transform, "M_beat_intense_Loop");
-        sound.ChillLoopHC = Source("ChillLoopHC", sound.transform, "M_Amb_Loop_HC");
-        sound.MidLoopHC = Source("MidLoopHC", sound.transform, "M_Mid_Loop_HC");
-        sound.IntenseLoopHC = Source("IntenseLoopHC", sound.transform, "M_beat_intense_Loop_HC");
+        sound.ChillLoop = Source("ChillLoop", sound.transform, "M_Amb_Loop", SoundManager.MusicVolume);
+        sound.IntenseLoop = Source("IntenseLoop", sound.transform, "M_beat_intense_Loop", SoundManager.MusicVolume);
+        sound.ChillLoopHC = Source("ChillLoopHC", sound.transform, "M_Amb_Loop_HC", SoundManager.MusicVolume);
+        sound.MidLoopHC = Source("MidLoopHC", sound.transform, "M_Mid_Loop_HC", SoundManager.MusicVolume);
+        sound.IntenseLoopHC = Source("IntenseLoopHC", sound.transform, "M_beat_intense_Loop_HC", SoundManager.MusicVolume);
         foreach (AudioSource music in new[] { sound.ChillLoop, sound.IntenseLoop, sound.ChillLoopHC, sound.MidLoopHC, sound.IntenseLoopHC })
         {
             music.Play(); // the music loops play on awake
@@ -531,15 +531,6 @@ public static class CardsScene
         sound.CoinPayMore = sources.GetRange((int)EAudioClip.G_Money_Spent_04, 4).ToArray();
         sound.CardSelect = new[] { sources[(int)EAudioClip.I_Select], sources[(int)EAudioClip.I_Select_field_or_card] };
         return sound;
-    }
-
-    private static AudioSource Source(string name, Transform parent, string clip)
-    {
-        AudioSource source = Add<AudioSource>(name, parent);
-        source.playOnAwake = false;
-        source.volume = SoundManager.MusicVolume;
-        source.clip = AudioClip.Create(clip, 44100, 1, 44100, false);
-        return source;
     }
 
     /// <summary>

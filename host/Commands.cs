@@ -144,7 +144,7 @@ public static class Commands
         List<MonoBehaviour> targets = new List<MonoBehaviour>();
         foreach (MonoBehaviour behaviour in go.GetComponentsInChildren<MonoBehaviour>(true))
         {
-            if (behaviour.gameObject == go && behaviour is IPointerClickHandler || behaviour is IPointerDownHandler || behaviour is IDragHandler)
+            if (behaviour.gameObject == go && (behaviour is IPointerClickHandler || behaviour is IPointerDownHandler || behaviour is IDragHandler))
             {
                 targets.Add(behaviour);
             }

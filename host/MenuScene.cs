@@ -31,6 +31,7 @@ public static class MenuScene
         menu.Particles.PartAccel = 500;
         menu.Particles.ParticlePrefab = Prefab(Sprite("MenuParticle", null, 0, 0, 20, 20)).gameObject;
         menu.MenuMusic = Source("MenuMusic", world, "M_Menu_Loop");
+        menu.MenuMusic.Play(); // plays on awake
         menu.ClickSound = Source("ClickSound", world, "I_Select");
 
         menu.Canvas = Add<Canvas>("Canvas", null, 960, 540);
@@ -50,8 +51,6 @@ public static class MenuScene
         menu.SettingsManager = settings;
         menu.SettingsButton = UiButton("SettingsButton", ui, 788, -480, "ui/settings", settings.Open).gameObject;
         settings.AndroidSignInButton = UiButton("SignInButton", ui, -140, -480, "ui/sign_in", settings.AndroidSignIn);
-        // A failed sign-in brings the button back.
-        settings.AndroidSignInButton.onClick.AddListener(() => BeeServices.SignInManual(() => settings.AndroidSignInButton.gameObject.SetActive(true)));
 
         SoundToggle music = UiRect("MusicToggle", ui, 860, 480, 80, 80).gameObject.AddComponent<SoundToggle>();
         music.AudioType = AudioType.Music;
@@ -72,13 +71,6 @@ public static class MenuScene
         tutorial.ColorOff = Color.grey;
         tutorial.BgImage = tutorial.gameObject.AddComponent<Button>();
         tutorial.BgImage.onClick.AddListener(tutorial.ToggleTutorial);
-    }
-
-    private static AudioSource Source(string name, Transform parent, string clip)
-    {
-        AudioSource source = Add<AudioSource>(name, parent);
-        source.clip = AudioClip.Create(clip, 44100, 1, 44100, false);
-        return source;
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -43,7 +44,9 @@ public abstract class BoardGameTest : GameTest
     /// <summary>How grey the card is drawn: 0 in full colour, 0.7 outside its sector.</summary>
     protected static float Grey(UpgradeCard card)
     {
-        return card.GetComponentInChildren<UpgradeCardGFX>().GetComponentInChildren<SpriteRenderer>().sharedMaterial.GetFloat(Shader.PropertyToID("_EffectAmount"));
+        GreyScaleGroup group = card.GetComponentInChildren<GreyScaleGroup>();
+        Material shared = (Material)typeof(GreyScaleGroup).GetField("Mat", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(group);
+        return shared.GetFloat(Shader.PropertyToID("_EffectAmount"));
     }
 
     protected static string[] Taps(string name, int count)

@@ -11,7 +11,7 @@ public class AlphaGroup : MonoBehaviour
     {
         foreach (SpriteRenderer sprite in GetComponentsInChildren<SpriteRenderer>())
         {
-            sprite.DOFade(alpha, time);
+            sprite.AlphaTo(alpha, time);
         }
 
         foreach (TextMeshPro text in GetComponentsInChildren<TextMeshPro>())

@@ -108,19 +108,19 @@ public class GameEndManager : MonoBehaviour
             if (GameSettings.HardcoreModeOn)
             {
                 BeeServices.UnlockAchievement(AchievementNames.WinHardcore);
-                // The hardcore threshold is 80 rounds. The normal FastWin threshold is 60.
+                // The hardcore threshold is 80 rounds. The normal Win60Rounds threshold is 60.
                 if (rounds <= 80)
                     BeeServices.UnlockAchievement(AchievementNames.WinHardcore80Rounds);
             }
             
             if (rounds <= 60)
                 BeeServices.UnlockAchievement(AchievementNames.Win60Rounds);
-            // Each threshold is checked on its own, so a 55-round win unlocks FastWin and SlowWin
+            // Each threshold is checked on its own, so a 55-round win unlocks Win60Rounds and Win90Rounds
             // together.
             if (rounds <= 90)
                 BeeServices.UnlockAchievement(AchievementNames.Win90Rounds);
-            // These checks also overlap. A last tipping point of 0 unlocks OnealZero, ZeroZero and
-            // Zero.
+            // These checks also overlap. A last tipping point of 0 unlocks WinBefore3rdPoint,
+            // WinBefore2ndPoint and WinBefore1stPoint.
             if (gameManager.EmissionCard.GetLastTippingPoint() < 3)
                 BeeServices.UnlockAchievement(AchievementNames.WinBefore3rdPoint);
             if (gameManager.EmissionCard.GetLastTippingPoint() < 2)

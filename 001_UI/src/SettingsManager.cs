@@ -73,6 +73,7 @@ public class SettingsManager : MonoBehaviour {
 
     public void AndroidSignIn() {
         AndroidSignInButton.gameObject.SetActive(false);
+        BeeServices.SignInManual(() => AndroidSignInButton.gameObject.SetActive(true));
     }
 
 

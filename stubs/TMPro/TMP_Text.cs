@@ -9,7 +9,6 @@ namespace TMPro
     public enum TextAlignmentOptions
     {
         Left,
-        Center,
         Right
     }
 
@@ -38,7 +37,6 @@ namespace TMPro
         private string _text = string.Empty;
         private Color _color = Color.white;
         private float _fontSize = 36f;
-        private TextAlignmentOptions _alignment = TextAlignmentOptions.Left;
         private string[] _lines;
         private TMP_TextInfo _textInfo;
 
@@ -64,21 +62,7 @@ namespace TMPro
             set => _color = new Color(_color.r, _color.g, _color.b, value);
         }
 
-        public float fontSize
-        {
-            get => _fontSize;
-            set
-            {
-                _fontSize = value;
-                _lines = null;
-            }
-        }
-
-        public TextAlignmentOptions alignment
-        {
-            get => _alignment;
-            set => _alignment = value;
-        }
+        public TextAlignmentOptions alignment => TextAlignmentOptions.Left;
 
         public TMP_TextInfo textInfo
         {
@@ -104,8 +88,8 @@ namespace TMPro
         }
 
         /// <summary>
-        /// Local-space bounds: lines of fontSize height centred vertically on the pivot, placed
-        /// horizontally by the alignment.
+        /// Local-space bounds: lines of font-size height centred vertically on the pivot, starting
+        /// at it horizontally (left aligned).
         /// </summary>
         public Bounds textBounds
         {
@@ -113,7 +97,7 @@ namespace TMPro
             {
                 float width = preferredWidth;
                 float height = _text.Length == 0 ? 0f : _lines.Length * _fontSize;
-                return new Bounds(new Vector3(LineStart(width) + width / 2f, 0f, 0f), new Vector3(width, height, 0f));
+                return new Bounds(new Vector3(width / 2f, 0f, 0f), new Vector3(width, height, 0f));
             }
         }
 
@@ -162,8 +146,7 @@ namespace TMPro
             {
                 return -1;
             }
-            float start = LineStart(_lines[line].Length * CharacterWidth * _fontSize);
-            int column = Mathf.FloorToInt((localPoint.x - start) / (CharacterWidth * _fontSize));
+            int column = Mathf.FloorToInt(localPoint.x / (CharacterWidth * _fontSize));
             if (column < 0 || column >= _lines[line].Length)
             {
                 return -1;
@@ -174,11 +157,6 @@ namespace TMPro
                 index += _lines[i].Length + 1;
             }
             return index;
-        }
-
-        private float LineStart(float width)
-        {
-            return _alignment == TextAlignmentOptions.Left ? 0f : _alignment == TextAlignmentOptions.Right ? -width : -width / 2f;
         }
 
         private void Layout()

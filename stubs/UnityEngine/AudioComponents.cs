@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's audio (UnityEngine, UnityEngine.Audio), not the engine itself.
-// There is no audio device: sources, clips and mixers only keep their values and play state.
+// There is no audio device: sources keep their values and play state, mixers their values.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,11 +10,9 @@ namespace UnityEngine
         {
         }
 
-        public float length { get; private set; }
-
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
+            return new AudioClip { name = name };
         }
 
         public bool UnloadAudioData() => true;

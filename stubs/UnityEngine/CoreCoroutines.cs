@@ -120,19 +120,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Counts unscaled time, so it runs on while Time.timeScale is 0.</summary>
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            _until = Time.unscaledTime + time;
-        }
-
-        public override bool keepWaiting => Time.unscaledTime < _until;
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;

@@ -15,7 +15,6 @@ namespace UnityEngine.Events
     /// listeners are runtime ones, which Instantiate leaves behind (except on prefab templates,
     /// where only the host can have added them).
     /// </summary>
-    [Serializable]
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> _persistent = new List<Delegate>();
@@ -43,7 +42,6 @@ namespace UnityEngine.Events
         }
     }
 
-    [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
@@ -59,12 +57,9 @@ namespace UnityEngine.Events
         }
     }
 
-    [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
 
         public void Invoke(T0 arg0)
         {

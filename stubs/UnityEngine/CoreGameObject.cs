@@ -115,7 +115,7 @@ namespace UnityEngine
             return found.Count > 0 ? found[0] : default;
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> found = new List<T>();
             Collect(found, includeInactive, false);

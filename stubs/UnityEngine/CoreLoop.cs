@@ -19,7 +19,7 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> _deferred = new List<MonoBehaviour>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        private static readonly List<KeyValuePair<Object, float>> _destroys = new List<KeyValuePair<Object, float>>();
+        private static readonly List<Object> _destroys = new List<Object>();
         private static GameObject _mouseDownObject;
         private static bool _initialized;
 
@@ -181,7 +181,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleDestroy(Object obj, float time) => _destroys.Add(new KeyValuePair<Object, float>(obj, time));
+        internal static void ScheduleDestroy(Object obj) => _destroys.Add(obj);
 
         /// <summary>OnDisable for the whole hierarchy, then OnDestroy, then the objects are gone.</summary>
         internal static void DestroyNow(Object obj)
@@ -329,18 +329,11 @@ namespace UnityEngine
 
         private static void RunDestroys()
         {
-            KeyValuePair<Object, float>[] pending = _destroys.ToArray();
+            Object[] pending = _destroys.ToArray();
             _destroys.Clear();
-            foreach (KeyValuePair<Object, float> entry in pending)
+            foreach (Object obj in pending)
             {
-                if (entry.Value <= Time.time)
-                {
-                    DestroyNow(entry.Key);
-                }
-                else
-                {
-                    _destroys.Add(entry);
-                }
+                DestroyNow(obj);
             }
         }
 

@@ -54,18 +54,15 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object =>
             Cloner.Instantiate(original, parent, null, null);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            Cloner.Instantiate(original, null, position, rotation);
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             Cloner.Instantiate(original, parent, position, rotation);
 
-        /// <summary>The object goes at the end of the frame, or t seconds (scaled) later.</summary>
-        public static void Destroy(Object obj, float t = 0f)
+        /// <summary>The object goes at the end of the frame.</summary>
+        public static void Destroy(Object obj)
         {
             if (!(obj is null))
             {
-                EngineLoop.ScheduleDestroy(obj, Time.time + t);
+                EngineLoop.ScheduleDestroy(obj);
             }
         }
 

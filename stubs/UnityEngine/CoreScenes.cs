@@ -63,19 +63,19 @@ namespace UnityEngine.SceneManagement
 
         public static void RegisterScene(string name, Action build) => _builders[name] = build;
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static void LoadScene(string sceneName)
         {
             if (EngineLoop.InFrame || _loading)
             {
-                _pending.Add((sceneName, mode, new AsyncOperation()));
+                _pending.Add((sceneName, LoadSceneMode.Single, new AsyncOperation()));
             }
             else
             {
-                Load(sceneName, mode);
+                Load(sceneName, LoadSceneMode.Single);
             }
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation operation = new AsyncOperation();
             _pending.Add((sceneName, mode, operation));

@@ -46,7 +46,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get => _onClick;
-            set => _onClick = value;
         }
 
         /// <summary>A click reaches onClick only while the button is active, interactable and on an enabled canvas.</summary>
@@ -82,7 +81,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged
         {
             get => _onValueChanged;
-            set => _onValueChanged = value;
         }
 
         /// <summary>Clamped to minValue..maxValue; a change raises onValueChanged.</summary>

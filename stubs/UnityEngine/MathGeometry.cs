@@ -20,7 +20,6 @@ namespace UnityEngine
         public float xMax => x + width;
         public float yMin => y;
         public float yMax => y + height;
-        public Vector2 size => new Vector2(width, height);
 
         public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
     }

@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public int value;
 
-        public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
 
         /// <summary>
@@ -81,10 +80,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A world direction or point turned into the box's unrotated frame.</summary>
-        internal Vector2 ToLocal(Vector2 world, bool isPoint = true)
+        /// <summary>A world point turned into the box's unrotated frame.</summary>
+        internal Vector2 ToLocal(Vector2 world)
         {
-            Vector3 relative = isPoint ? (Vector3)world - Center : (Vector3)world;
+            Vector3 relative = (Vector3)world - Center;
             relative.z = 0f;
             return Quaternion.Inverse(transform.rotation) * relative;
         }
@@ -100,11 +99,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -112,64 +106,28 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
 
         /// <summary>
-        /// Casts against every active, enabled Collider2D of the world. A zero direction is a point
-        /// query at origin. Of hits at the same distance the one nearest the viewer (lowest z) wins.
+        /// The project casts with a zero direction only, a point query at origin: the active, enabled
+        /// Collider2D of the world under it; of several the one nearest the viewer (lowest z) wins.
         /// </summary>
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers)
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
         {
             RaycastHit2D best = default;
             float bestZ = float.PositiveInfinity;
             foreach (Collider2D collider in Object.FindObjectsOfType<Collider2D>())
             {
-                if (!collider.isActiveAndEnabled || (layerMask & (1 << collider.gameObject.layer)) == 0
-                    || !TryHit(collider, origin, direction, distance, out float hitDistance))
+                if (!collider.isActiveAndEnabled || (DefaultRaycastLayers & (1 << collider.gameObject.layer)) == 0
+                    || !collider.OverlapPoint(origin))
                 {
                     continue;
                 }
                 float z = collider.transform.position.z;
-                if (best.collider == null || hitDistance < best.distance || (hitDistance == best.distance && z < bestZ))
+                if (best.collider == null || z < bestZ)
                 {
-                    best = new RaycastHit2D { collider = collider, point = origin + direction * hitDistance, distance = hitDistance };
+                    best = new RaycastHit2D { collider = collider };
                     bestZ = z;
                 }
             }
             return best;
-        }
-
-        private static bool TryHit(Collider2D collider, Vector2 origin, Vector2 direction, float distance, out float hitDistance)
-        {
-            hitDistance = 0f;
-            if (direction.magnitude < 1e-6f)
-            {
-                return collider.OverlapPoint(origin);
-            }
-            direction /= direction.magnitude;
-            Vector2 start = collider.ToLocal(origin);
-            Vector2 dir = collider.ToLocal(direction, false);
-            Vector2 half = collider.HalfSize;
-            float enter = 0f;
-            float exit = distance;
-            for (int axis = 0; axis < 2; axis++)
-            {
-                float s = axis == 0 ? start.x : start.y;
-                float d = axis == 0 ? dir.x : dir.y;
-                float h = axis == 0 ? half.x : half.y;
-                if (Math.Abs(d) < 1e-9f)
-                {
-                    if (Math.Abs(s) > h)
-                    {
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (-h - s) / d;
-                float t2 = (h - s) / d;
-                enter = Math.Max(enter, Math.Min(t1, t2));
-                exit = Math.Min(exit, Math.Max(t1, t2));
-            }
-            hitDistance = enter;
-            return enter <= exit;
         }
     }
 }

@@ -52,8 +52,6 @@ namespace UnityEngine
                 local.z);
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 position) => ScreenToViewportPoint(WorldToScreenPoint(position));
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float halfHeight = HalfHeightAt(position.z);

@@ -34,12 +34,6 @@ namespace UnityEngine
                 value.Owner = this;
             }
         }
-
-        public Material sharedMaterial
-        {
-            get => _sharedMaterial;
-            set => _sharedMaterial = value;
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -76,7 +70,6 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
@@ -95,11 +88,10 @@ namespace UnityEngine
         }
 
         /// <summary>pivot is normalized (0..1 of the rect), as in Unity.</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             return new Sprite
             {
-                texture = texture,
                 rect = rect,
                 pixelsPerUnit = pixelsPerUnit,
                 pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height)

@@ -21,10 +21,6 @@ namespace UnityEngine
     {
         private readonly TextureFormat _format;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true)
-        {
-        }
-
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;
