@@ -6,7 +6,8 @@ using Xunit;
 
 public class SaveTests : GameTest
 {
-    private static string SavePath => Path.Combine(DataPath, "QuavitorSaveFile.save");
+    private static string SavePath => Path.Combine(DataPath,
+        (string)typeof(SaveManager).GetField("SaveFileName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
 
     /// <summary>The saved run without its timers, which go on running once the run is continued.</summary>
     private static string SavedRun()
