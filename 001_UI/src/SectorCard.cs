@@ -137,9 +137,7 @@ public class SectorCard : TimedCard
     private void StartBuilding(UpgradeCardSO card)
     {
         _upgradingTo = card;
-        CurrentMaxTime = card.UpgradeTime;
-        SetTimerSpeed(1);
-        CurrentTime = 0;
+        RestartTimer(card.UpgradeTime);
     }
 
     protected override void EndTimerTick()

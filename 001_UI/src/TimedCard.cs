@@ -55,6 +55,16 @@ public abstract class TimedCard : CardBase
         }
     }
 
+    /// <summary>
+    /// Starts a fresh cycle of the given length at speed 1.
+    /// </summary>
+    protected void RestartTimer(float maxTime)
+    {
+        CurrentMaxTime = maxTime;
+        SetTimerSpeed(1);
+        CurrentTime = 0;
+    }
+
     protected virtual void EndTimerTick()
     {
         CurrentTime = 0;

@@ -142,9 +142,7 @@ public class UpgradeCard : TimedCard
     private void StartTimer(UpgradeCardSO target)
     {
         _upgradingTo = target;
-        CurrentMaxTime = target.UpgradeTime;
-        SetTimerSpeed(1);
-        CurrentTime = 0;
+        RestartTimer(target.UpgradeTime);
         TimerOn = true;
         gfx.ShowCog(true);
     }
