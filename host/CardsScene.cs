@@ -8,7 +8,8 @@ using static SceneKit;
 /// <summary>
 /// The game scene "Cards": GameManager and everything it holds, laid out on the board grid of
 /// BoardController.GetPos. The HUD lies far to the side of the board so that 2D hit tests of the
-/// two never meet; its local units are screen pixels from the screen centre.
+/// two never meet; its local units are screen pixels from the screen centre, and its edge groups
+/// lie under the alignment containers that HUDScaler pins to the screen edges.
 /// </summary>
 public static class CardsScene
 {
@@ -18,8 +19,10 @@ public static class CardsScene
     private const int BoardPriority = 1;
     private const int HudPriority = 30;
     private const int PopupPriority = 40;
-    private const int PauseMenuPriority = 50;
     private const int MenuButtonPriority = 60;
+    private const int TutorialPriority = 99;
+    private const int PauseMenuPriority = 100;
+    private const int PauseButtonPriority = 110;
 
     private static readonly ESectorType[] SectorOrder = { ESectorType.Industry, ESectorType.People, ESectorType.Science, ESectorType.Ecosystems };
     private static readonly EResource[] ResourceOrder = { EResource.Production, EResource.People, EResource.Science };
@@ -42,10 +45,10 @@ public static class CardsScene
         board.Priority = BoardPriority;
         Camera mainCamera = MainCamera(world, board);
 
-        TimeManager time = TimeControls(hud.transform);
+        TimeManager time = TimeControls(Edge("TopRightHud", hud.transform, EAlign.AlignRight, 960, EAlign.AlignTop, 60));
         board.TimeControls = time.TimeButtonsPanel;
         GameObject hamburger = time.GetComponentInChildren<ButtonWithDownState>(true).gameObject;
-        GameObject hardcoreIndicator = Loc("HardcoreIndicator", hud.transform, 0, 420, "ui/hardcore_indicator").gameObject;
+        GameObject hardcoreIndicator = Loc("HardcoreIndicator", Edge("TopHud", hud.transform, EAlign.None, 0, EAlign.AlignTop, 120), 0, 0, "ui/hardcore_indicator").gameObject;
 
         List<SectorCard> sectors = new List<SectorCard>();
         foreach (ESectorType type in SectorOrder)
@@ -57,7 +60,7 @@ public static class CardsScene
         RoundCounter roundCounter = RoundCounter(world, board);
         EventArea eventArea = EventArea(world, board);
         EmissionsCard emissions = Emissions(world, board, mainCamera);
-        LeftInfoPanel leftInfoPanel = LeftInfoPanel(hud.transform, hudCamera);
+        LeftInfoPanel leftInfoPanel = LeftInfoPanel(Edge("LeftHud", hud.transform, EAlign.AlignLeft, 0, EAlign.None, 0), hudCamera);
         mainCamera.GetComponent<CameraMovement>().LeftPanel = leftInfoPanel;
         TippingPointPopup tippingPointPopup = TippingPointPopup(hud.transform);
         NewCardNotification newCardNotification = NewCardNotification(hud.transform);
@@ -65,7 +68,7 @@ public static class CardsScene
         GameEndManager gameEnd = GameEnd(hud.transform);
         CardSnapshotUtil snapshots = Snapshots(world);
         TutorialManager tutorial = Tutorial(world, hud.transform, mainCamera, time, sectors[0], leftInfoPanel);
-        DebugCanvas debug = DebugPanels(hud.transform);
+        DebugCanvas debug = DebugPanels(Edge("BottomHud", hud.transform, EAlign.None, 0, EAlign.AlignBottom, 40));
 
         GameManager gm = Add<GameManager>("GameManager");
         gm.InitData = Scenes.InitData;
@@ -99,6 +102,24 @@ public static class CardsScene
         tutorial.OnEndEvent.AddListener(time.ResumeAfterTutorial);
         tutorial.Parts[2].OnEnd.AddListener(gm.SetOnlyIndustryInteractable);
         tutorial.Parts[5].OnEnd.AddListener(() => gm.SetInteractability(true));
+    }
+
+    /// <summary>
+    /// An edge group of the HUD: HUDScaler pins its origin to the left edge, or width pixels (scaled
+    /// as the HUD) from the right edge, and height pixels from the top or bottom edge; at the
+    /// reference resolution that is where it is built.
+    /// </summary>
+    private static Transform Edge(string name, Transform hud, EAlign horizontal, int width, EAlign vertical, int height)
+    {
+        float x = horizontal == EAlign.AlignLeft ? -960 : horizontal == EAlign.AlignRight ? 960 - width : 0;
+        float y = vertical == EAlign.AlignTop ? 540 - height : vertical == EAlign.AlignBottom ? height - 540 : 0;
+        HudAlignContainer edge = Add<HudAlignContainer>(name, hud, x, y);
+        edge.Align = horizontal;
+        edge.Width = width;
+        HudAlignVertical edgeVertical = edge.gameObject.AddComponent<HudAlignVertical>();
+        edgeVertical.Align = vertical;
+        edgeVertical.Height = height;
+        return edge.transform;
     }
 
     /// <summary>
@@ -291,33 +312,42 @@ public static class CardsScene
         return card;
     }
 
-    private static TimeManager TimeControls(Transform hud)
+    /// <summary>
+    /// The time toggles, drawn with a pressed and a raised sprite, and the hamburger; held down
+    /// for over a second, fast forward speeds the engine's time up (SpeedupButton).
+    /// </summary>
+    private static TimeManager TimeControls(Transform edge)
     {
-        TimeManager time = Add<TimeManager>("TimeManager", hud);
-        time.TimeButtonsPanel = Obj("TimeButtons", hud, 0, 480);
+        TimeManager time = Add<TimeManager>("TimeManager", edge);
+        time.TimeButtonsPanel = Obj("TimeButtons", time.transform);
         ToggleGroup group = time.TimeButtonsPanel.AddComponent<ToggleGroup>();
-        Toggle stop = Button<Toggle>("StopButton", time.TimeButtonsPanel.transform, -130, 0, time.StopTimer, HudPriority);
-        Toggle play = Button<Toggle>("PlayButton", time.TimeButtonsPanel.transform, 0, 0, time.StartTimer, HudPriority);
-        Toggle fast = Button<Toggle>("FastForwardButton", time.TimeButtonsPanel.transform, 130, 0, time.SpeedUpTimer, HudPriority);
+        SpriteToggle stop = Button<SpriteToggle>("StopButton", time.TimeButtonsPanel.transform, -130, 0, time.StopTimer, HudPriority);
+        SpriteToggle play = Button<SpriteToggle>("PlayButton", time.TimeButtonsPanel.transform, 0, 0, time.StartTimer, HudPriority);
+        SpriteToggle fast = Button<SpriteToggle>("FastForwardButton", time.TimeButtonsPanel.transform, 130, 0, time.SpeedUpTimer, HudPriority);
         Set(group, "Toggles", new List<Toggle> { stop, play, fast });
-        foreach (Toggle toggle in new[] { stop, play, fast })
+        foreach (SpriteToggle toggle in new[] { stop, play, fast })
         {
             Set(toggle, "ToggleGroup", group);
+            toggle.SelectedSprite = Blank(120, 56);
+            toggle.DeselectedSprite = Blank(120, 60);
         }
+        SpeedupButton speedup = fast.gameObject.AddComponent<SpeedupButton>();
+        Set(speedup, "boxCollider", fast.GetComponent<BoxCollider2D>());
+        speedup.Priority = HudPriority + 1;
         Set(time, "StopTimeToggle", stop);
         Set(time, "StartTimeToggle", play);
         Set(time, "SpeedUpTimeToggle", fast);
-        Set(time, "Hamburger", Button<ButtonWithDownState>("HamburgerButton", time.transform, 880, 480, null, HudPriority));
+        Set(time, "Hamburger", Button<ButtonWithDownState>("HamburgerButton", time.transform, 880, 0, null, HudPriority));
         return time;
     }
 
     /// <summary>
-    /// The panel's origin is its top-left corner, at the screen's left edge; its children hang
+    /// The panel's origin is its top-left corner, on its edge group at the screen's left edge; its children hang
     /// below it in pixels.
     /// </summary>
-    private static LeftInfoPanel LeftInfoPanel(Transform hud, Camera hudCamera)
+    private static LeftInfoPanel LeftInfoPanel(Transform edge, Camera hudCamera)
     {
-        LeftInfoPanel panel = Add<LeftInfoPanel>("LeftInfoPanel", hud, -960, 540);
+        LeftInfoPanel panel = Add<LeftInfoPanel>("LeftInfoPanel", edge, 0, 540);
         Transform t = panel.transform;
         Set(panel, "HudCamera", hudCamera);
         Set(panel, "BoxCollider", Box(panel.gameObject, 600, 1080, 300, -540));
@@ -456,15 +486,18 @@ public static class CardsScene
         menu.LoadingIcon.SetActive(false);
         menu.ButtonsWrapper = Obj("PauseButtons", t);
         Transform buttons = menu.ButtonsWrapper.transform;
-        Button<ButtonWithDownState>("ResumeButton", buttons, 0, 300, menu.BackToGame, MenuButtonPriority, 400, 80, "ui/resume");
-        Button<ButtonWithDownState>("RestartButton", buttons, 0, 180, menu.RestartGame, MenuButtonPriority, 400, 80, "ui/restart");
-        Button<ButtonWithDownState>("EncyclopediaButton", buttons, 0, 60, menu.ShowEncyclopedia, MenuButtonPriority, 400, 80, "ui/encyclopedia");
-        Button<ButtonWithDownState>("HelpButton", buttons, 0, -60, menu.ShowHelp, MenuButtonPriority, 400, 80, "ui/help");
-        menu.AchievementsButton = Button<ButtonWithDownState>("AchievementsButton", buttons, 0, -180, menu.ShowAchievements, MenuButtonPriority, 400, 80, "ui/achievements");
-        Button<ButtonWithDownState>("MenuButton", buttons, 0, -300, menu.ExitToMenu, MenuButtonPriority, 400, 80, "ui/exit_to_menu");
+        Button<ButtonWithDownState>("ResumeButton", buttons, 0, 300, menu.BackToGame, PauseButtonPriority, 400, 80, "ui/resume");
+        Button<ButtonWithDownState>("RestartButton", buttons, 0, 180, menu.RestartGame, PauseButtonPriority, 400, 80, "ui/restart");
+        Button<ButtonWithDownState>("EncyclopediaButton", buttons, 0, 60, menu.ShowEncyclopedia, PauseButtonPriority, 400, 80, "ui/encyclopedia");
+        Button<ButtonWithDownState>("HelpButton", buttons, 0, -60, menu.ShowHelp, PauseButtonPriority, 400, 80, "ui/help");
+        menu.AchievementsButton = Button<ButtonWithDownState>("AchievementsButton", buttons, 0, -180, menu.ShowAchievements, PauseButtonPriority, 400, 80, "ui/achievements");
+        Button<ButtonWithDownState>("MenuButton", buttons, 0, -300, menu.ExitToMenu, PauseButtonPriority, 400, 80, "ui/exit_to_menu");
         return menu;
     }
 
+    /// <summary>
+    /// The end screen, which slides in from the left when shown.
+    /// </summary>
     private static GameEndManager GameEnd(Transform hud)
     {
         GameEndManager end = Add<GameEndManager>("GameEnd", hud);
@@ -490,6 +523,7 @@ public static class CardsScene
         Set(end, "leaderboards", Button<ButtonWithDownState>("LeaderboardsButton", t, 550, -300, end.ShowLeaderboards, MenuButtonPriority, 300, 80, "ui/leaderboards"));
         Button<ButtonWithDownState>("PlayAgainButton", t, -150, -420, end.PlayAgain, MenuButtonPriority, 300, 80, "ui/play_again");
         Button<ButtonWithDownState>("BackToMenuButton", t, 200, -420, end.BackToMain, MenuButtonPriority, 300, 80, "ui/main_menu");
+        end.gameObject.AddComponent<SlideOnEnable>();
         end.gameObject.SetActive(false);
         return end;
     }
@@ -542,18 +576,18 @@ public static class CardsScene
         SectorCard industry, LeftInfoPanel leftInfoPanel)
     {
         TutorialManager tutorial = Add<TutorialManager>("TutorialManager", world);
-        tutorial.Priority = 99;
+        tutorial.Priority = TutorialPriority;
         Transform t = tutorial.transform;
         tutorial.CameraMovement = mainCamera.GetComponent<CameraMovement>();
         tutorial.TimeManager = time;
         tutorial.WorldOverlay = Sprite("WorldOverlay", t, 0, 0, 20000, 20000).gameObject;
         tutorial.Mask = Sprite("Mask", t, 0, 0, 1, 1).gameObject;
         tutorial.Mask2 = Sprite("Mask2", t, 0, 0, 1, 1).gameObject;
-        tutorial.Bee = Sprite("Bee", t, 0, 0, 80, 80).gameObject;
+        tutorial.Bee = Bee("Bee", t);
         tutorial.HudOverlay = Sprite("HudOverlay", hud, 0, 0, 1920, 1080).gameObject;
         tutorial.HudOverlay.SetActive(false);
         tutorial.MaskHud = Sprite("MaskHud", tutorial.HudOverlay.transform, 0, 0, 1, 1).gameObject;
-        tutorial.BeeHud = Sprite("BeeHud", hud, 0, 0, 80, 80).gameObject;
+        tutorial.BeeHud = Bee("BeeHud", hud);
         tutorial.BeeHud.SetActive(false);
         tutorial.IndustryArrow = Sprite("IndustryArrow", t, industry.transform.position.x, industry.transform.position.y + GridY, 80, 120);
 
@@ -583,6 +617,22 @@ public static class CardsScene
     }
 
     /// <summary>
+    /// The tutorial's bee: its wings flap (a looping sprite animation) and its eyes blink now and
+    /// then to an extra frame.
+    /// </summary>
+    private static GameObject Bee(string name, Transform parent)
+    {
+        SpriteRenderer bee = Sprite(name, parent, 0, 0, 80, 80);
+        bee.gameObject.AddComponent<SpriteAnim>().Sprites = new[] { Blank(80, 80), Blank(80, 70) };
+        SpriteRenderer eyes = Sprite(name + "Eyes", bee.transform, 10, 10, 30, 12);
+        SimpleAnimator blink = eyes.gameObject.AddComponent<SimpleAnimator>();
+        Set(blink, "SpriteRenderer", eyes);
+        Set(blink, "DefaultFrame", Blank(30, 12));
+        Set(blink, "ExtraFrame", Blank(30, 2));
+        return bee.gameObject;
+    }
+
+    /// <summary>
     /// A tutorial step: its text, named TutorialText like all of them, is clicked (OnMouseUp
     /// through its collider) to go on.
     /// </summary>
@@ -605,7 +655,7 @@ public static class CardsScene
 
     private static DebugCanvas DebugPanels(Transform hud)
     {
-        DebugCanvas canvas = Add<DebugCanvas>("DebugCanvas", hud, -900, -500);
+        DebugCanvas canvas = Add<DebugCanvas>("DebugCanvas", hud, -900, 0);
         UiButton("DebugToggleButton", canvas.transform, canvas.ShowHide);
         canvas.DebugPanel = Obj("DebugPanel", canvas.transform);
         Transform panel = canvas.DebugPanel.transform;
@@ -616,7 +666,7 @@ public static class CardsScene
         UiButton("AddResourcesButton", panel, canvas.AddResources);
         canvas.DebugPanel.SetActive(false);
 
-        DebugAchievementsCanvas achievements = Add<DebugAchievementsCanvas>("DebugAchievementsCanvas", hud, 0, -500);
+        DebugAchievementsCanvas achievements = Add<DebugAchievementsCanvas>("DebugAchievementsCanvas", hud, 0, 0);
         achievements.CanvasGroup = achievements.gameObject.AddComponent<CanvasGroup>();
         achievements.DebugText = Add<TextMeshProUGUI>("DebugAchievementsText", achievements.transform);
         return canvas;

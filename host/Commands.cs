@@ -10,7 +10,8 @@ using UnityEngine.SceneManagement;
 /// The player's commands, one a line (a line starting with # is skipped); frames of 0.02 s. NAME is
 /// a GameObject name, NAME:N the N-th active match counting from 1; for tap, drag and scroll "X,Y"
 /// gives a point in screen pixels instead. Besides PLAN.md's commands, "scroll NAME DELTA" turns
-/// the mouse wheel over NAME.
+/// the mouse wheel over NAME, "hold NAME SECONDS" presses in place that long, "flick NAME NAME"
+/// drags and lets go while still moving, and "screen WIDTH HEIGHT" resizes the window.
 /// </summary>
 public static class Commands
 {
@@ -38,13 +39,23 @@ public static class Commands
                 Frames(1);
                 break;
             case "wait":
-                Frames((int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / FrameTime));
+                Frames(Seconds(rest));
                 break;
             case "tap":
                 Tap(rest);
                 break;
             case "drag":
                 Drag(args[0], args[1]);
+                break;
+            case "flick":
+                Drag(args[0], args[1], true);
+                break;
+            case "hold":
+                Hold(args[0], Seconds(args[1]));
+                break;
+            case "screen":
+                Screen.SetResolution(int.Parse(args[0]), int.Parse(args[1]), false);
+                Frames(1);
                 break;
             case "scroll":
                 Input.SimulateMouse(Point(args[0]), false);
@@ -84,6 +95,11 @@ public static class Commands
         {
             EngineLoop.Frame(FrameTime);
         }
+    }
+
+    private static int Seconds(string seconds)
+    {
+        return (int)Math.Round(float.Parse(seconds, CultureInfo.InvariantCulture) / FrameTime);
     }
 
     public static GameObject Find(string spec, bool activeOnly = true)
@@ -197,9 +213,22 @@ public static class Commands
     }
 
     /// <summary>
-    /// Press on the first point, move to the second over 0.4 s, release there.
+    /// A mouse press kept in place for the given frames, then released.
     /// </summary>
-    private static void Drag(string from, string to)
+    private static void Hold(string spec, int frames)
+    {
+        Vector3 position = Point(spec);
+        Input.SimulateMouse(position, true);
+        Frames(frames);
+        Input.SimulateMouse(position, false);
+        Frames(1);
+    }
+
+    /// <summary>
+    /// Press on the first point, move to the second over 0.4 s, release there; a flick lets go on
+    /// the step that reaches the second point, while still moving.
+    /// </summary>
+    private static void Drag(string from, string to, bool flick = false)
     {
         Vector3 start = Point(from);
         Vector3 end = Point(to);
@@ -214,7 +243,7 @@ public static class Commands
             Raise(() => (target as IPointerDownHandler)?.OnPointerDown(data));
         }
 
-        for (int i = 1; i <= DragFrames; i++)
+        for (int i = 1; i <= (flick ? DragFrames - 1 : DragFrames); i++)
         {
             Vector3 position = Vector3.Lerp(start, end, i / (float)DragFrames);
             data.delta = (Vector2)(position - (Vector3)data.position);
@@ -251,7 +280,7 @@ public static class Commands
 
         Vector3 world = go.transform.position;
         Console.WriteLine(go.name + (go.activeInHierarchy ? " active" : " inactive") + " at " + Format(SceneKit.ScreenPos(go))
-            + " world (" + Mathf.RoundToInt(world.x) + ", " + Mathf.RoundToInt(world.y) + ", " + Mathf.RoundToInt(world.z) + ")");
+            + " world (" + Mathf.RoundToInt(world.x) + ", " + Mathf.RoundToInt(world.y) + ", " + Mathf.RoundToInt(world.z) + ")" + Looks(go));
         foreach (AudioSource source in go.GetComponentsInChildren<AudioSource>(true))
         {
             Console.WriteLine("  " + source.name + " " + (source.isPlaying ? "playing " : "silent ") + (source.clip == null ? "" : source.clip.name)
@@ -265,6 +294,35 @@ public static class Commands
         {
             Console.WriteLine("  " + text.name + (text.gameObject.activeInHierarchy ? "" : " (inactive)") + ": " + text.text.Replace("\n", "\\n"));
         }
+    }
+
+    /// <summary>
+    /// What shows a view helper at work: the sprite drawn (placeholders differ by size), a scale
+    /// other than 1, a UI box's size, and the engine's time scale when it is not 1.
+    /// </summary>
+    private static string Looks(GameObject go)
+    {
+        string looks = "";
+        UnityEngine.Sprite sprite = go.GetComponent<SpriteRenderer>()?.sprite ?? go.GetComponent<UnityEngine.UI.Image>()?.sprite;
+        if (sprite != null)
+        {
+            looks += " sprite " + sprite.rect.width + "x" + sprite.rect.height;
+        }
+        Vector3 scale = go.transform.localScale;
+        if (scale != Vector3.one)
+        {
+            looks += string.Format(CultureInfo.InvariantCulture, " scale ({0:0.##}, {1:0.##}, {2:0.##})", scale.x, scale.y, scale.z);
+        }
+        RectTransform rect = go.GetComponent<RectTransform>();
+        if (rect != null)
+        {
+            looks += string.Format(CultureInfo.InvariantCulture, " size {0:0.#}x{1:0.#}", rect.sizeDelta.x, rect.sizeDelta.y);
+        }
+        if (Time.timeScale != 1)
+        {
+            looks += " time scale " + Time.timeScale.ToString(CultureInfo.InvariantCulture);
+        }
+        return looks;
     }
 
     private static void List()

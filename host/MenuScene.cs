@@ -9,7 +9,8 @@ using static SceneKit;
 /// <summary>
 /// The main menu "MainMenu": MainMenuManager with its buttons, the mode selection, the settings
 /// panel and the particles flying over the background. The camera makes world units screen
-/// pixels, so the canvas sits at the screen centre and its children are placed in pixels from it.
+/// pixels, so the canvas sits at the screen centre and its children are placed in pixels from it;
+/// on screens narrower than 16:9 the canvas shrinks to fit and the background stretches to the view.
 /// </summary>
 public static class MenuScene
 {
@@ -22,6 +23,7 @@ public static class MenuScene
         MainMenuManager menu = Add<MainMenuManager>("MainMenuManager");
         Transform world = Obj("MenuWorld").transform;
         menu.BackgroundImg = Sprite("Background", world, 960, 540, 1920, 1080);
+        menu.BackgroundImg.gameObject.AddComponent<StrechBackground>();
         menu.LoadingIcon = Sprite("LoadingIcon", world, 1840, 80, 60, 60).gameObject;
         menu.LoadingIcon.SetActive(false);
         menu.PartStartPoint = Obj("ParticleStart", world, 200, 100).transform;
@@ -35,6 +37,7 @@ public static class MenuScene
         menu.ClickSound = Source("ClickSound", world, "I_Select");
 
         menu.Canvas = Add<Canvas>("Canvas", null, 960, 540);
+        menu.Canvas.gameObject.AddComponent<HudResolutionFitter>();
         Transform ui = menu.Canvas.transform;
         menu.ContinueButtonSection = Obj("ContinueSection", ui, 0, 150);
         UiButton("ContinueButton", menu.ContinueButtonSection.transform, 0, 50, "ui/continue", menu.ContinueGame);
@@ -75,18 +78,20 @@ public static class MenuScene
 
     /// <summary>
     /// Normal or hardcore; the locked hardcore button takes the place of the real one until a game
-    /// has been won.
+    /// has been won, its note's box fitting the note's text. A click beside the choice closes it.
     /// </summary>
     private static HCMenu ModeSelection(Transform ui, MainMenuManager menu)
     {
         HCMenu modes = Add<HCMenu>("HCMenu", ui, 0, 100);
         Transform m = modes.transform;
+        UiRect("ModeClickCatcher", m, 0, -100, 1920, 1080).gameObject.AddComponent<ClickCatcher>().OnClick.AddListener(menu.HideModeSelection);
         modes.Background = UiRect("ModeBackground", m, 0, 0, 1000, 500).gameObject.AddComponent<Image>();
         UiText("ModeTitle", m, 0, 180, "ui/choose_mode");
         modes.ButtonLeft = UiButton("StartNormalButton", m, -200, 0, "ui/normal_mode", menu.StartGame).GetComponent<RectTransform>();
         modes.ButtonRight = UiButton("StartHardcoreButton", m, 200, 0, "ui/hardcore_mode", menu.StartHardcoreMode).GetComponent<RectTransform>();
         modes.ButtonHardcoreDisabled = UiButton("HardcoreLockedButton", m, 200, 0, "ui/hardcore_mode", modes.PlayDisabledInfoAnim).gameObject;
         modes.DisabledHcInfoText = UiText("HardcoreLockedText", m, 0, -100, "ui/hardcore_locked");
+        modes.DisabledHcInfoText.gameObject.AddComponent<AutoSizeText>();
         modes.DisabledHcInfoText.gameObject.SetActive(false);
         UiButton("ModeBackButton", m, 0, -180, "ui/back", menu.HideModeSelection);
         modes.gameObject.SetActive(false);

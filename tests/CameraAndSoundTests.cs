@@ -40,22 +40,6 @@ public class CameraAndSoundTests : GameTest
     }
 
     [Fact]
-    public void FlickKeepsTheCameraGliding()
-    {
-        Run("scene Cards", "wait 1");
-        Input.SimulateMouse(new Vector3(1000, 500), true);
-        Commands.Frames(1);
-        Input.SimulateMouse(new Vector3(1100, 500), true);
-        Commands.Frames(1);
-        Input.SimulateMouse(new Vector3(1200, 500), false);
-        Commands.Frames(1);
-        float released = Camera.x;
-
-        Run("wait 1");
-        Assert.True(Camera.x < released - 50);
-    }
-
-    [Fact]
     public void ActionsPlayTheirClips()
     {
         Run("scene Cards", "wait 1", "tap StopButton");

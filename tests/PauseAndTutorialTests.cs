@@ -41,6 +41,17 @@ public class PauseAndTutorialTests : GameTest
     }
 
     [Fact]
+    public void EscapeDuringATipOpensAPauseMenuThatResumes()
+    {
+        Run("scene Cards", "wait 1", "key Escape", "wait 0.5");
+        Assert.True(Game.PauseMenu.IsOpen);
+
+        Run("tap ResumeButton", "wait 0.5");
+        Assert.False(Game.PauseMenu.IsOpen);
+        Assert.Equal("Welcome! The planet needs your help. Click this text to go on.", Tutorial());
+    }
+
+    [Fact]
     public void RestartBeginsANewGameAndBreaksTheStreak()
     {
         SkipTutorials();

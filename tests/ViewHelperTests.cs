@@ -7,78 +7,78 @@ using static SceneKit;
 
 public class ViewHelperTests : GameTest
 {
-    private static T Inactive<T>(string name, Transform parent = null) where T : Component
+    private static Vector3 Screen(string name)
     {
-        GameObject go = Obj(name, parent);
-        go.SetActive(false);
-        return go.AddComponent<T>();
+        Vector3 screen = ScreenPos(Commands.Find(name, false));
+        return new Vector3(Mathf.RoundToInt(screen.x), Mathf.RoundToInt(screen.y));
+    }
+
+    private static float SpriteHeight(string name)
+    {
+        return Find<SpriteRenderer>(name).sprite.rect.height;
     }
 
     [Fact]
-    public void HudSticksToTheScreenEdgesAndBackgroundFillsTheView()
+    public void HudSticksToTheScreenEdgesAndMenuFitsNarrowScreens()
     {
-        Camera hudCamera = Camera("HUD Camera", null, 0, 0, -1000, true);
-        Transform hud = Obj("HUD", hudCamera.transform, 0, 0, 1000).transform;
-        HudAlignContainer right = Add<HudAlignContainer>("Right", hud);
-        right.Align = EAlign.AlignRight;
-        right.Width = 200;
-        HudAlignContainer left = Add<HudAlignContainer>("Left", hud, 300, 0);
-        left.Align = EAlign.AlignLeft;
-        HudAlignVertical top = Add<HudAlignVertical>("Top", hud);
-        top.Align = EAlign.AlignTop;
-        top.Height = 100;
-        HudAlignVertical bottom = Add<HudAlignVertical>("Bottom", hud);
-        bottom.Align = EAlign.AlignBottom;
-        bottom.Height = 60;
-        HudResolutionFitter fitter = Add<HudResolutionFitter>("Fitter", hud);
-        fitter.transform.localScale = Vector3.one * 0.5f;
-        HUDScaler scaler = Inactive<HUDScaler>("Scaler", hud);
-        scaler.Camera = hudCamera;
-        scaler.gameObject.SetActive(true);
-        Camera("Main Camera", null, 0, 0, -10, true).orthographicSize = 540;
-        Sprite("Background", null, 0, 0, 100, 50).gameObject.AddComponent<StrechBackground>();
-        Commands.Frames(1);
+        SkipTutorials();
+        Run("scene Cards", "wait 0.1");
+        Assert.Equal(new Vector3(1840, 1020), Screen("HamburgerButton"));
+        Assert.Equal(new Vector3(960, 960), Screen("HardcoreIndicator"));
+        Assert.Equal(new Vector3(60, 40), Screen("DebugCanvas"));
 
-        Assert.Equal(1720, ScreenPos(right.gameObject).x, 2);
-        Assert.Equal(0, ScreenPos(left.gameObject).x, 2);
-        Assert.Equal(980, ScreenPos(top.gameObject).y, 2);
-        Assert.Equal(60, ScreenPos(bottom.gameObject).y, 2);
-        Assert.Equal(Vector3.one, fitter.transform.localScale);
-        Assert.Equal(new Vector3(19.2f, 21.6f, 1), Find<StrechBackground>().transform.localScale);
+        Run("screen 1440 1080");
+        Assert.Equal(Vector3.one * 0.75f, Find<HUDScaler>().transform.localScale);
+        Assert.Equal(new Vector3(1380, 1035), Screen("HamburgerButton"));
+        Assert.Equal(new Vector3(720, 990), Screen("HardcoreIndicator"));
+        Assert.Equal(new Vector3(45, 30), Screen("DebugCanvas"));
+        Assert.Equal(0, Screen("LeftHud").x);
 
-        hudCamera.orthographicSize = 1080;
-        Commands.Frames(1);
-        Assert.Equal(Vector3.one * 2, scaler.transform.localScale);
+        Run("screen 1920 1080");
+        Assert.Equal(Vector3.one, Find<HUDScaler>().transform.localScale);
+        Assert.Equal(new Vector3(1840, 1020), Screen("HamburgerButton"));
+
+        Run("screen 1440 1080", "scene MainMenu", "wait 0.1");
+        Assert.Equal(Vector3.one * 0.75f, Find<Canvas>().transform.localScale);
+        Assert.Equal(new Vector3(0.75f, 1, 1), Find<StrechBackground>().transform.localScale);
+        Assert.Equal(new Vector3(135, 180), Screen("AchievementsButton"));
+        Run("screen 1920 1080", "wait 0.1");
+        Assert.Equal(Vector3.one, Find<Canvas>().transform.localScale);
     }
 
     [Fact]
-    public void SpriteAnimationsStepThroughTheirFrames()
+    public void TheTutorialBeeFlapsAndBlinks()
     {
-        Sprite[] frames = { Blank(1, 1), Blank(2, 2), Blank(3, 3), Blank(4, 4) };
-        SpriteRenderer looping = Sprite("Looping", null);
-        SpriteAnim anim = looping.gameObject.AddComponent<SpriteAnim>();
-        anim.FPS = 10;
-        anim.Sprites = frames;
-        SimpleAnimator blinking = Inactive<SimpleAnimator>("Blinking");
-        Set(blinking, "SpriteRenderer", blinking.gameObject.AddComponent<SpriteRenderer>());
-        Set(blinking, "DefaultFrame", frames[0]);
-        Set(blinking, "ExtraFrame", frames[1]);
-        blinking.gameObject.SetActive(true);
+        Run("scene Cards", "wait 0.1");
+        Assert.Equal(12, SpriteHeight("BeeEyes"));
 
-        List<Sprite> shown = new List<Sprite>();
-        for (int i = 0; i < 6; i++)
+        int flaps = 0;
+        float wings = SpriteHeight("Bee");
+        for (int i = 0; i < 50; i++)
         {
-            Run("wait 0.1");
-            shown.Add(looping.sprite);
+            Commands.Frames(1);
+            flaps += SpriteHeight("Bee") == wings ? 0 : 1;
+            wings = SpriteHeight("Bee");
         }
-        Assert.Equal(new[] { frames[0], frames[1], frames[2], frames[3], frames[0], frames[1] }, shown);
+        Assert.Equal(12, flaps);
 
-        SpriteRenderer eyes = blinking.GetComponent<SpriteRenderer>();
-        Assert.Same(frames[0], eyes.sprite);
-        Run("wait 4.5");
-        Assert.Same(frames[1], eyes.sprite);
+        Run("wait 4");
+        Assert.Equal(2, SpriteHeight("BeeEyes"));
         Run("wait 0.3");
-        Assert.Same(frames[0], eyes.sprite);
+        Assert.Equal(12, SpriteHeight("BeeEyes"));
+    }
+
+    [Fact]
+    public void ModeChoiceClosesOnAClickBesideItAndItsNoteFitsItsText()
+    {
+        Run("scene MainMenu", "tap HardcoreButton", "tap HardcoreLockedButton", "wait 1");
+        RectTransform note = Find<RectTransform>("HardcoreLockedText");
+        Assert.Equal(note.GetComponent<TMPro.TextMeshProUGUI>().textBounds.size.x, note.sizeDelta.x);
+        Assert.True(note.sizeDelta.x > 0);
+
+        Run("tap ModeClickCatcher");
+        Assert.Null(Commands.Find("HCMenu"));
+        Assert.NotNull(Commands.Find("NewGameButton"));
     }
 
     [Fact]
@@ -114,34 +114,19 @@ public class ViewHelperTests : GameTest
     }
 
     [Fact]
-    public void PressingAToggleSelectsItAloneInItsGroup()
+    public void PressingATimeToggleShowsItAlonePressedInItsGroup()
     {
         SkipTutorials();
         Run("scene Cards", "wait 0.1", "tap FastForwardButton");
         string[] timeButtons = { "StopButton", "PlayButton", "FastForwardButton" };
-        Assert.Equal(new[] { Color.white, Color.white, Color.grey }, timeButtons.Select(n => Find<SpriteRenderer>(n).color));
+        Assert.Equal(new float[] { 60, 60, 56 }, timeButtons.Select(SpriteHeight));
         Run("tap StopButton");
-        Assert.Equal(new[] { Color.grey, Color.white, Color.white }, timeButtons.Select(n => Find<SpriteRenderer>(n).color));
-
-        Transform hud = Find<HUDScaler>().transform;
-        ToggleGroup group = Add<ToggleGroup>("Modes", hud, 0, -300);
-        SpriteToggle[] modes = { Button<SpriteToggle>("ModeA", group.transform, -100, 0, null, 30), Button<SpriteToggle>("ModeB", group.transform, 100, 0, null, 30) };
-        foreach (SpriteToggle mode in modes)
-        {
-            mode.SelectedSprite = Blank(5, 5);
-            mode.DeselectedSprite = Blank(6, 6);
-            Set(mode, "ToggleGroup", group);
-        }
-        Set(group, "Toggles", modes.ToList<Toggle>());
-
-        Run("tap ModeB");
-        Assert.Equal(new[] { Blank(6, 6), Blank(5, 5) }, modes.Select(m => m.GetComponent<SpriteRenderer>().sprite));
-        Run("tap ModeA");
-        Assert.Equal(new[] { Blank(5, 5), Blank(6, 6) }, modes.Select(m => m.GetComponent<SpriteRenderer>().sprite));
+        Assert.Equal(new float[] { 56, 60, 60 }, timeButtons.Select(SpriteHeight));
+        Assert.All(timeButtons, n => Assert.Equal(Color.white, Find<SpriteRenderer>(n).color));
     }
 
     [Fact]
-    public void ButtonsActOnReleaseWhereTheyWerePressedAndSpeedUpWhileHeld()
+    public void ButtonsActOnReleaseWhereTheyWerePressed()
     {
         SkipTutorials();
         Run("scene Cards", "wait 0.1");
@@ -159,20 +144,34 @@ public class ViewHelperTests : GameTest
         Assert.False(pause.IsOpen);
         Run("tap HamburgerButton");
         Assert.True(pause.IsOpen);
+    }
 
-        SpeedupButton speedup = Inactive<SpeedupButton>("Speedup", Find<HUDScaler>().transform);
-        Set(speedup, "boxCollider", Box(speedup.gameObject, 100, 100));
-        speedup.Priority = 100;
-        speedup.transform.localPosition = new Vector3(0, -400);
-        speedup.gameObject.SetActive(true);
-        Input.SimulateMouse(ScreenPos(speedup.gameObject), true);
-        Commands.Frames(40);
+    [Fact]
+    public void HoldingFastForwardSpeedsTimeUpAndAFlickGlidesOn()
+    {
+        SkipTutorials();
+        Run("scene Cards", "wait 1");
+        GameManager game = Find<GameManager>();
+        float Progress() => game.CurrentRound * Scenes.InitData.OneTimerTick + game.CurrentRoundTimer;
+
+        float before = Progress();
+        Run("tap FastForwardButton", "wait 3");
+        float tapped = Progress() - before;
+        before = Progress();
+        Run("hold FastForwardButton 3");
+        Assert.True(Progress() - before > 2 * tapped);
         Assert.Equal(1, Time.timeScale);
-        Commands.Frames(20);
-        Assert.Equal(3, Time.timeScale);
-        Input.SimulateMouse(ScreenPos(speedup.gameObject), false);
-        Commands.Frames(1);
-        Assert.Equal(1, Time.timeScale);
+
+        Transform camera = game.CameraMovement.transform;
+        Run("drag 1500,200 1300,200");
+        float dragged = camera.position.x;
+        Run("wait 1");
+        Assert.Equal(dragged, camera.position.x);
+
+        Run("flick 1500,200 1300,200");
+        float released = camera.position.x;
+        Run("wait 1");
+        Assert.True(camera.position.x > released + 10);
     }
 
     [Fact]

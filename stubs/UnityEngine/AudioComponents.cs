@@ -21,8 +21,15 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
         public bool playOnAwake = true;
+        private float _volume = 1f;
+
+        /// <summary>Clamped to 0..1, as the engine does.</summary>
+        public float volume
+        {
+            get => _volume;
+            set => _volume = Mathf.Clamp01(value);
+        }
 
         public bool isPlaying { get; private set; }
 

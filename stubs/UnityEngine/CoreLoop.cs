@@ -56,7 +56,7 @@ namespace UnityEngine
             InFrame = false;
         }
 
-        /// <summary>Destroys every object and clears scenes, time and input, as a fresh start of play.</summary>
+        /// <summary>Destroys every object and clears scenes, time, input and the window size, as a fresh start of play.</summary>
         public static void Reset()
         {
             foreach (GameObject go in _objects.ToArray())
@@ -75,6 +75,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.Reset();
             Input.Reset();
+            Screen.SetResolution(1920, 1080, true);
             DG.Tweening.DOTween.Reset();
             Application.QuitRequested = false;
             _initialized = false;

@@ -1,16 +1,23 @@
 // Stand-in for the Unity engine's Screen and Camera (UnityEngine), not the engine itself.
 namespace UnityEngine
 {
+    /// <summary>A window of 1920x1080 until the host resizes it; the safe area is the whole window.</summary>
     public static class Screen
     {
-        public static int width => 1920;
-        public static int height => 1080;
+        public static int width { get; private set; } = 1920;
+        public static int height { get; private set; } = 1080;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
     }
 
     /// <summary>
     /// Projects through the camera's transform (position and rotation; it looks along its local +z).
-    /// Screen points are pixels of the 1920x1080 screen with z the depth in front of the camera.
+    /// Screen points are pixels of the screen with z the depth in front of the camera.
     /// </summary>
     public class Camera : Behaviour
     {
