@@ -7,7 +7,8 @@ using static SceneKit;
 /// The encyclopedia "Encyclopedia", loaded over the menu or the game: the list of entries on the
 /// left, the card detail (scrolled by drag or wheel) and the general entries on the right. Its own
 /// camera on its own layer looks at it far from the other scenes, with the origin at the screen
-/// centre as the scroller's range assumes; world units are screen pixels.
+/// centre as the scroller's range assumes; world units are screen pixels. On screens narrower than
+/// 16:9 the whole page shrinks to fit, as the menu canvas does.
 /// </summary>
 public static class EncyclopediaScene
 {
@@ -20,6 +21,7 @@ public static class EncyclopediaScene
         camera.orthographicSize = 540;
         GameObject root = Obj("Encyclopedia", null, EncX);
         root.layer = layer;
+        root.AddComponent<HudResolutionFitter>();
 
         EncyclopediaManager manager = Add<EncyclopediaManager>("EncyclopediaManager", root.transform);
         Transform canvas = Add<Canvas>("EncyclopediaCanvas", root.transform, -960, 540).transform;

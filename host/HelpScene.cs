@@ -3,7 +3,7 @@ using static SceneKit;
 
 /// <summary>
 /// The help page "Help", loaded over the paused game; its own camera on its own layer looks at it
-/// far from the other scenes.
+/// far from the other scenes. On screens narrower than 16:9 the page shrinks to fit.
 /// </summary>
 public static class HelpScene
 {
@@ -16,6 +16,7 @@ public static class HelpScene
         GameObject canvas = Obj("HelpCanvas", null, HelpX);
         canvas.layer = layer;
         canvas.AddComponent<Canvas>();
+        canvas.AddComponent<HudResolutionFitter>();
         HelpManager help = canvas.AddComponent<HelpManager>();
         UiText("HelpText", canvas.transform, -800, 200, "ui/help_text");
         UiButton("HelpCloseButton", canvas.transform, 0, -400, "ui/close", help.Close);

@@ -11,6 +11,7 @@ using static SceneKit;
 /// panel and the particles flying over the background. The camera makes world units screen
 /// pixels, so the canvas sits at the screen centre and its children are placed in pixels from it;
 /// on screens narrower than 16:9 the canvas shrinks to fit and the background stretches to the view.
+/// The canvas and the world hang under the camera, which OverlayCamera keeps at the window's centre.
 /// </summary>
 public static class MenuScene
 {
@@ -18,10 +19,12 @@ public static class MenuScene
 
     public static void Build()
     {
-        Camera("Main Camera", null, 960, 540, -1000, true).orthographicSize = 540;
+        Camera camera = Camera("Main Camera", null, 960, 540, -1000, true);
+        camera.orthographicSize = 540;
+        camera.gameObject.AddComponent<OverlayCamera>();
 
         MainMenuManager menu = Add<MainMenuManager>("MainMenuManager");
-        Transform world = Obj("MenuWorld").transform;
+        Transform world = Obj("MenuWorld", camera.transform, -960, -540, 1000).transform;
         menu.BackgroundImg = Sprite("Background", world, 960, 540, 1920, 1080);
         menu.BackgroundImg.gameObject.AddComponent<StrechBackground>();
         menu.LoadingIcon = Sprite("LoadingIcon", world, 1840, 80, 60, 60).gameObject;
@@ -36,7 +39,7 @@ public static class MenuScene
         menu.MenuMusic.Play(); // plays on awake
         menu.ClickSound = Source("ClickSound", world, "I_Select");
 
-        menu.Canvas = Add<Canvas>("Canvas", null, 960, 540);
+        menu.Canvas = Add<Canvas>("Canvas", camera.transform, 0, 0, 1000);
         menu.Canvas.gameObject.AddComponent<HudResolutionFitter>();
         Transform ui = menu.Canvas.transform;
         menu.ContinueButtonSection = Obj("ContinueSection", ui, 0, 150);
@@ -170,5 +173,19 @@ public static class MenuScene
         slider.value = 1;
         slider.onValueChanged.AddListener(_ => changed(slider));
         return slider;
+    }
+}
+
+/// <summary>
+/// The host's stand-in for a screen space overlay canvas: keeps the camera at the window's centre
+/// with world units in screen pixels, so that world positions under it are pixels from the
+/// window's bottom-left corner at every window size.
+/// </summary>
+public class OverlayCamera : MonoBehaviour
+{
+    private void Update()
+    {
+        transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, transform.position.z);
+        GetComponent<Camera>().orthographicSize = Screen.height / 2f;
     }
 }

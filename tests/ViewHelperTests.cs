@@ -42,6 +42,17 @@ public class ViewHelperTests : GameTest
         Assert.Equal(Vector3.one * 0.75f, Find<Canvas>().transform.localScale);
         Assert.Equal(new Vector3(0.75f, 1, 1), Find<StrechBackground>().transform.localScale);
         Assert.Equal(new Vector3(135, 180), Screen("AchievementsButton"));
+        CanvasGroup settings = Find<SettingsManager>().CanvasGroup;
+        Run("tap SettingsButton", "wait 0.5", "tap 400,540");
+        Assert.True(settings.interactable);
+        Run("tap 1300,540");
+        Assert.False(settings.interactable);
+
+        Run("tap EncyclopediaButton", "wait 1");
+        Assert.InRange(Screen("EncExitButton").x, 0, 1440);
+        Assert.InRange(Screen("EncItem(Clone):1").x, 0, 1440);
+        Run("tap EncExitButton", "wait 1");
+        Assert.Null(Commands.Find("EncyclopediaManager", false));
         Run("screen 1920 1080", "wait 0.1");
         Assert.Equal(Vector3.one, Find<Canvas>().transform.localScale);
     }
