@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,9 @@ public class BoardTests : BoardGameTest
         Assert.True(Industry.IsCardInSector(card));
         Assert.Equal(1.5f, Game.GetResourcePerSeason(EResource.Production));
         Assert.Equal(0f, Grey(card), 3);
+        Color scheme = Game.ColorSchemes.GetScheme(ESectorType.Industry, 0).PrimaryColor;
+        Color text = card.GetComponentsInChildren<TMPro.TextMeshPro>().First(t => t.name == "Emissions").color;
+        Assert.Equal(0, Mathf.Abs(scheme.r - text.r) + Mathf.Abs(scheme.g - text.g) + Mathf.Abs(scheme.b - text.b), 3);
     }
 
     [Fact]
@@ -41,6 +45,9 @@ public class BoardTests : BoardGameTest
         Assert.Same(second, CardAt(-6, -1));
         Assert.Equal(Game.BoardController.GetPos(-6, -1), second.transform.position);
         Assert.True(Industry.IsCardInSector(first) && Industry.IsCardInSector(second));
+
+        Game.BoardController.PushCardAway(second);
+        Assert.Null(CardAt(-6, -1));
     }
 
     [Fact]

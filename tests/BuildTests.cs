@@ -84,19 +84,25 @@ public class BuildTests : BoardGameTest
         Assert.Equal(new Resources { Production = 3, People = 1, Science = 2 }, Stock);
         Run("tap IndustrySector");
         Assert.Equal(new Resources { Production = 3, People = 2, Science = 2 }, Stock);
+
+        Run("tap IndustrySector", "tap UpgradeCardUI(Clone)");
+        Transform dial = Commands.Find("ProductionCoin").transform;
+        Vector3 rest = dial.localPosition;
+        Run("hold ProductionCoin 2", "wait 0.5");
+        Assert.Equal(rest, dial.localPosition);
     }
 
     [Fact]
-    public void SectorTakesOnlyTheExactPriceAndRaisesItByHalfRoundingUp()
+    public void SectorTakesNoLessThanThePriceAndRaisesItByHalfRoundingUp()
     {
         StartGame();
         UpgradeCardSO card = Scenes.CardData.GetCardData(100);
 
-        Industry.StartUpgrading(new Resources { Production = 3 }, 100);
+        Industry.StartUpgrading(new Resources { Production = 1, Science = 5 }, 100);
         Assert.NotNull(Industry.GetPossibleUpgrades());
         Assert.Equal(new Resources { Production = 2 }, card.UpgradeCostCurrent);
 
-        Industry.StartUpgrading(new Resources { Production = 2 }, 100);
+        Industry.StartUpgrading(new Resources { Production = 3 }, 100);
         Assert.Null(Industry.GetPossibleUpgrades());
         Run("wait 4.1");
         Industry.StartUpgrading(new Resources { Production = 3 }, 100);
@@ -150,6 +156,11 @@ public class BuildTests : BoardGameTest
         Assert.True(coal == null);
         Assert.Equal(2, Industry.ActiveArea.GetCardsInArea().Count);
         Assert.Equal(8, Game.GetEmissionsPerSeason());
+
+        Game.SpawnUpgradeCard(107);
+        CardAt(-4, -1).StartUpgrading(Scenes.CardData.GetCardData(109).UpgradeCostCurrent, 109);
+        Run("wait 1", "tap " + ScreenAt(-4, -1));
+        Assert.True(Active("Star"));
     }
 
     [Fact]

@@ -199,7 +199,8 @@ public class EventTests : GameTest
     [InlineData(151, false, 1)]
     [InlineData(520, false, 3)]
     [InlineData(130, true, 1)]
-    public void TippingPointsAreReachedAboveTheirScaledLimits(int emissions, bool hardcore, int reached)
+    [InlineData(1000, false, 5)]
+    public void TippingPointsAreReachedAboveTheirScaledLimitsAndStayReachedInTheSave(int emissions, bool hardcore, int reached)
     {
         GameSettings.HardcoreModeOn = hardcore;
         GameManager gm = StartAt(0);
@@ -209,6 +210,10 @@ public class EventTests : GameTest
         Assert.Equal(reached, gm.EmissionCard.GetLastTippingPoint());
         Assert.Equal(reached > 0, Commands.Find("TippingPointPopup") != null);
         Assert.Equal(System.Math.Max(0, reached - 1), SaveManager.MaxTippingPointReached);
+        gm.Save();
+        GameManager.LoadFromSaveFile = true;
+        Run("scene Cards", "wait 0.1");
+        Assert.Equal(reached, Find<GameManager>().EmissionCard.GetLastTippingPoint());
     }
 
     [Fact]

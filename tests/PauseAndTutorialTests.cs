@@ -152,6 +152,8 @@ public class PauseAndTutorialTests : GameTest
         Spawn("EventIdInput", 907, "SpawnEventButton");
         Run("wait 1");
         Assert.Equal(id == 905, !Active("TutorialText"));
+        EventCard tipped = Find<EventArea>().Cards.First(c => c.Data.Id != Utility.HungerEventID);
+        Assert.Equal(tipped.NextTargetPosition, Game.TutorialManager.EventParts[0].MaskPos);
     }
 
     [Fact]

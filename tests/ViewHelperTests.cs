@@ -33,6 +33,10 @@ public class ViewHelperTests : GameTest
         Assert.Equal(new Vector3(720, 990), Screen("HardcoreIndicator"));
         Assert.Equal(new Vector3(45, 30), Screen("DebugCanvas"));
         Assert.Equal(0, Screen("LeftHud").x);
+        Find<HUDScaler>().Camera.orthographicSize = 1080;
+        Run("wait 0.1");
+        Assert.Equal(Vector3.one * 1.5f, Find<HUDScaler>().transform.localScale);
+        Find<HUDScaler>().Camera.orthographicSize = 540;
 
         Run("screen 1920 1080");
         Assert.Equal(Vector3.one, Find<HUDScaler>().transform.localScale);
@@ -155,6 +159,19 @@ public class ViewHelperTests : GameTest
         Assert.False(pause.IsOpen);
         Run("tap HamburgerButton");
         Assert.True(pause.IsOpen);
+        Run("wait 0.5", "tap ResumeButton", "wait 0.5", "drag 900,500 HamburgerButton", "wait 0.5");
+        Assert.False(pause.IsOpen);
+    }
+
+    [Fact]
+    public void PunchAndFadeHelpersCallBackWhenDone()
+    {
+        SpriteRenderer sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
+        int done = 0;
+        sprite.PunchScale(0.2f, () => done++);
+        sprite.AlphaTo(0, 0.2f, () => done++);
+        Run("wait 0.5");
+        Assert.Equal(2, done);
     }
 
     [Fact]

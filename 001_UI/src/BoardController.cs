@@ -456,6 +456,7 @@ public class BoardController : BaseInputHandler
         Vector2Int coords = GetCardGridPosition(card);
 
         Vector2Int targetSpot = FindEmptyPlaceNear(card.Data.SectorType, coords.x, coords.y);
+        Remove(card);
         Vector3 targetPos = MoveCardToCoords(card, targetSpot);
 
         PushCardTo(card.transform, targetPos);

@@ -35,6 +35,7 @@ public class CardSnapshotUtil : MonoBehaviour
         RenderTexture renderTexture = new RenderTexture(width, height, 32);
         RenderCamera.targetTexture = renderTexture;
         RenderCamera.Render();
+        RenderCamera.targetTexture = null;
         
         RenderTexture lastRT = RenderTexture.active;
         // ReadPixels reads from the active render texture, so it is switched briefly and restored
@@ -57,6 +58,7 @@ public class CardSnapshotUtil : MonoBehaviour
         
         // Runs only after the burn finishes, because the sprite still uses the texture until then.
         renderTexture.Release();
+        Destroy(renderTexture);
         DestroyImmediate(texture, true);
     }
 

@@ -167,8 +167,7 @@ public class CardUpgradeDock : MonoBehaviour
 
         _open = true;
         UpdateAvailability();
-        // Close only removes the _resourcesController listener; the _payResourcesDock listener
-        // stays, so each Open adds another one.
+        // Close removes both listeners again.
         _resourcesController.OnResChange.AddListener(UpdateAvailability);
         _payResourcesDock.OnResChange.AddListener(UpdateAvailability);
     }
@@ -297,6 +296,7 @@ public class CardUpgradeDock : MonoBehaviour
         _currentlySelected = -1;
         _open = false;
         _resourcesController.OnResChange.RemoveListener(UpdateAvailability);
+        _payResourcesDock.OnResChange.RemoveListener(UpdateAvailability);
         _payResourcesDock.Close();
 
         noSpaceText.text = string.Empty;

@@ -94,7 +94,7 @@ public class CoinPriceDisplay : BaseInputHandler
         
         // The repeat delay is 0.3 s divided by the tap count: 0.3, 0.15, 0.1 s and so on while
         // held over the dial.
-        if (_inputHeld && _collider.OverlapPoint(inputHUD) &&  Time.time - _inputStart > (0.3f * (1.0f / _timesTapped)))
+        if (_inputHeld && !ended && _collider.OverlapPoint(inputHUD) &&  Time.time - _inputStart > (0.3f * (1.0f / _timesTapped)))
         {
             OnTap();
             _timesTapped++;
@@ -106,15 +106,14 @@ public class CoinPriceDisplay : BaseInputHandler
             return true;
         }
 
-        if (ended)
+        if (ended && _inputHeld)
         {
-            // A release more than 50 units from the press point counts as a drag; it neither taps
-            // nor resets the held state.
-            if (Vector3.Distance(_lastInput, inputHUD) > 50f) return false;
-            
             _inputHeld = false;
             transform.DOKill();
             transform.localPosition = _startPos;
+            // A release more than 50 units from the press point counts as a drag and does not tap.
+            if (Vector3.Distance(_lastInput, inputHUD) > 50f) return false;
+            
             if (_collider.OverlapPoint(inputHUD))
             {
                 OnTap();

@@ -15,20 +15,22 @@ public class DebugAchievementsCanvas : MonoBehaviour {
     }
 
     public void ShowAchievementIncremented(AchievementNames achievementName, int progress) {
+        CanvasGroup.DOKill();
         CanvasGroup.DOFade(1, 0.1f);
         DebugText.text = "Incremented achievement " + achievementName + ", progress =  " + progress;
-        // The fade-out is queued with a 4 s delay; a new message does not cancel the previous
-        // fade-out, so it can hide sooner.
+        // The fade-out is queued with a 4 s delay; a new message cancels the previous one.
         CanvasGroup.DOFade(0, 0.1f).SetDelay(4);
     }
     
     public void ShowAchievementComplete(AchievementNames achievementName) {
+        CanvasGroup.DOKill();
         CanvasGroup.DOFade(1, 0.1f);
         DebugText.text = "Completed achievement " + achievementName;
         CanvasGroup.DOFade(0, 0.1f).SetDelay(4);
     }
     
     public void ShowStatIncremented(StatNames statName, int progress) {
+        CanvasGroup.DOKill();
         CanvasGroup.DOFade(1, 0.1f);
         DebugText.text = "Incremented stat " + statName + ", progress =  " + progress;
         CanvasGroup.DOFade(0, 0.1f).SetDelay(4);

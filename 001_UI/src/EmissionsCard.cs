@@ -247,8 +247,7 @@ public class EmissionsCard : CardBase
             }
         }
 
-        // Returns 0 both when none are reached and when all are, so those two cases load the same.
-        return 0;
+        return _tippingPoints.Count;
     }
 
     /// <summary>

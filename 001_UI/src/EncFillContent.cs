@@ -31,7 +31,7 @@ public class EncFillContent : MonoBehaviour
         _tippointsButtons = new Dictionary<int, Button>();
 
         SaveManager.LoadProfileIfNeeded();
-        List<int> _discoveredCards = SaveManager.DiscoveredCards;
+        List<int> _discoveredCards = new List<int>(SaveManager.DiscoveredCards);
 
         ShowDiscovered(_discoveredCards);
 
@@ -59,8 +59,8 @@ public class EncFillContent : MonoBehaviour
         disc_categorized.Add(ESectorType.People, new List<UpgradeCardSO>());
         disc_categorized.Add(ESectorType.Science, new List<UpgradeCardSO>());
 
-        // This removes from the list passed in, which is the save manager's discovered list when
-        // called from Start.
+        // This removes from the list passed in, which is a copy of the save manager's discovered
+        // list when called from Start.
         if (discovered.Contains(121) && discovered.Contains(122))
         {
             discovered.Remove(121); // don't need to show up science solar panels if you have space solar panels!
@@ -113,10 +113,10 @@ public class EncFillContent : MonoBehaviour
             }
 
             // Counts the sector's cards not in the discovered list for the status row; sectorData
-            // must exist for every sector in the dictionary.
+            // must exist for every sector in the dictionary. Card 121, left out for 122, is found.
             foreach (UpgradeCardSO card in sectorData.Cards)
             {
-                if (!discovered.Contains(card.Id))
+                if (!discovered.Contains(card.Id) && !(card.Id == 121 && discovered.Contains(122)))
                     missingCardsNum++;
             }
 

@@ -82,10 +82,9 @@ public class EventArea : MonoBehaviour
 
     public Vector3 GetLatEventPos()
     {
-        // Position of the newest card's slot. This spacing uses one GridPadding while slot layout
-        // uses two, so the two can differ.
+        // Position of the newest card's slot.
         int line = Mathf.FloorToInt((Cards.Count - 1) / 6.0f);
-        return _startPos + Vector3.right * ((Cards.Count - 1 - 6 * line) * (Utility.CardWidth + Utility.GridPadding)) + Vector3.up * (line * (Utility.CardHeight + Utility.GridPadding));
+        return _startPos + GetEventSlotOffset(Cards.Count - 1, line);
     }
 
     private Vector3 GetEventSlotOffset(int i, float line)

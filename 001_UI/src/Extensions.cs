@@ -19,7 +19,8 @@ public static class Extensions
     public static void PunchScale(this Component component, float duration = 0.2f, UnityAction onEnd = null)
     {
         // The punch starts from unit scale whatever the current scale is.
-        DOTween.Punch(() => Vector3.one, x => component.transform.localScale = x, Vector3.one * 1.5f, duration);
+        DOTween.Punch(() => Vector3.one, x => component.transform.localScale = x, Vector3.one * 1.5f, duration)
+            .OnComplete(() => onEnd?.Invoke());
     }
 
     public static void AlphaTo(this SpriteRenderer renderer, float endValue, float duration = 0.2f,
@@ -28,7 +29,7 @@ public static class Extensions
         // Killing earlier tweens on this renderer stops an older fade from fighting the new one.
         renderer.DOKill();
 
-        renderer.DOFade(endValue, duration);
+        renderer.DOFade(endValue, duration).OnComplete(() => onEnd?.Invoke());
     }
 
     public static void CopyListToArray<Y>(this List<Y> list, Y[] array) where Y : CardBase

@@ -10,9 +10,7 @@ public class FlipToggle : MonoBehaviour
     public void SetToggleImage(bool leftSelected)
     {
         Vector3 localScale = ToggleBg.rectTransform.localScale;
-        // Flips relative to the current scale, so calling it twice with true undoes the first
-        // flip.
-        localScale.x = leftSelected ? -localScale.x : localScale.x;
+        localScale.x = leftSelected ? -Mathf.Abs(localScale.x) : Mathf.Abs(localScale.x);
         
         ToggleBg.rectTransform.localScale = localScale;
     }

@@ -1171,18 +1171,18 @@ public class GameManager : MonoBehaviour
             card.Load(cardSave);
         }
 
-        // Events are spawned first and their timers restored in a second pass. GetEvent returns
-        // the first match by ID, so duplicate repeatable events all receive the first saved timer
-        // slot by ID order.
+        // Events are spawned first and their timers restored in a second pass, card by card in
+        // spawn order, so copies of a repeatable event each get their own timer.
+        int restored = _events.Count;
         foreach (EventSaveData eventCard in save.Events)
         {
             SpawnEventCard(eventCard.CardId, eventCard.SpawnInfo);
         }
-        // SpawnEventCard skips a non-repeatable ID that is already on the board, so each restored
-        // ID is expected to exist once here.
+        // SpawnEventCard skips a non-repeatable ID that is already on the board; a save holds such
+        // an ID once, so every saved event has its own card here.
         foreach (EventSaveData eventCard in save.Events)
         {
-            EventCard card = GetEvent(eventCard.CardId);
+            EventCard card = _events[restored++];
             card.CurrentTime = eventCard.Timer;
             card.EventSpawnInfo = eventCard.SpawnInfo;
         }

@@ -25,8 +25,7 @@ public static class GameplayUtilityExtensions
         bool enough = true;
         foreach (EResource e in Enum.GetValues(typeof(EResource)))
         {
-            // Each resource must match exactly, so surplus counts as not enough.
-            enough &= resources.GetAmount(e) == card.UpgradeCostCurrent.GetAmount(e);
+            enough &= resources.GetAmount(e) >= card.UpgradeCostCurrent.GetAmount(e);
         }
 
         return enough;

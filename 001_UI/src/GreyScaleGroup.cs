@@ -23,7 +23,7 @@ public class GreyScaleGroup : MonoBehaviour
 
     void Start()
     {
-        Init();
+        if (!_inited) Init();
     }
 
     void Init()
@@ -49,7 +49,7 @@ public class GreyScaleGroup : MonoBehaviour
             // already greyed colour.
             _origTextColor[i] = text.color;
         }
-        _currentAmount = 0;
+        _currentAmount = 1;
 
         _inited = true;
     }

@@ -13,6 +13,7 @@ public class HUDScaler : MonoBehaviour
     private float _defaultCamSize;
     
     private float _lastSize;
+    private float _screenScale = 1;
     private Vector2 _lastResolution;
     
     private HudAlignContainer[] _containers;
@@ -58,8 +59,6 @@ public class HUDScaler : MonoBehaviour
             ChangeResolution();
         }
 
-        // Zoom scaling replaces the aspect scale set by ChangeResolution; whichever ran last
-        // decides localScale.
         if (Mathf.Abs(Camera.orthographicSize - _lastSize) > .001f)
         {
             Resize();
@@ -71,10 +70,10 @@ public class HUDScaler : MonoBehaviour
         _lastSize = Camera.orthographicSize;
         
         // Doubling the orthographic size to 1080 gives scale 2, keeping the HUD the same size on
-        // screen.
+        // screen; the aspect scale of narrow screens applies on top.
         var scaler = _lastSize / _defaultCamSize;
 
-        transform.localScale = Vector3.one * scaler;
+        transform.localScale = Vector3.one * scaler * _screenScale;
     }
 
     private void ChangeResolution()
@@ -88,12 +87,13 @@ public class HUDScaler : MonoBehaviour
 
             float scale = ((Screen.width/ReferenceResolution.x) * heightScale);
             
-            transform.localScale = Vector3.one * scale;
+            _screenScale = scale;
         }
         else
         {
-            transform.localScale = Vector3.one;
+            _screenScale = 1;
         }
+        Resize();
         
         _lastResolution = new Vector2(Screen.width, Screen.height);
 

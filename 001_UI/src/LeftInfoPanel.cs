@@ -200,6 +200,7 @@ public class LeftInfoPanel : MonoBehaviour, IInputHandler
         gameObject.SetActive(true);
         _open = true;
 
+        transform.DOKill();
         transform.DOMove(_finalPosition, .1f);
 
         OnOpenEvent.Invoke();
@@ -329,7 +330,7 @@ public class LeftInfoPanel : MonoBehaviour, IInputHandler
 
                 if (!_gameOver)
                 {
-                    // Added without first removing earlier listeners, unlike the other branches.
+                    roundCounter.OnRoundChanged.RemoveListener(RefreshTitleText);
                     roundCounter.OnRoundChanged.AddListener(RefreshTitleText);
                     TimerDock.OpenDefault();
                 }

@@ -21,6 +21,7 @@ public class NewCardNotification : MonoBehaviour
     {
         _currentId = id;
         gameObject.SetActive(true);
+        StopAllCoroutines();
         StartCoroutine(PopUpCo());
     }
 

@@ -40,6 +40,7 @@ public class PauseMenu : BaseInputHandler
         _finalPosition = transform.position;
         _hiddenPosition = _finalPosition;
         _hiddenPosition.x = HudCamera.ViewportToWorldPoint(new Vector3(1f, 0f, 1f)).x + 740f;
+        transform.position = _hiddenPosition;
         AchievementsButton.Disable();
     }
 

@@ -88,7 +88,7 @@ public class ResourceCardParticle : MonoBehaviour
                     s.OnComplete(() => { Destroy(particle); });
                     s.Append(particle.transform.DOScale(origScale, 0.15f).SetEase(Ease.InOutBack));
                     s.Append(particle.transform.DOMove(to, 0.2f).SetEase(Ease.InOutQuad).SetDelay(0.15f));
-                    s.Insert(delay + 0.15f,
+                    s.Insert(0.15f,
                         particle.transform.DOScale(origScale * 2.5f, 0.5f).SetEase(Ease.InQuad));
                 }
                 else

@@ -34,15 +34,15 @@ public class ResourcesController : MonoBehaviour
         //ignore zeroes
         if (resources.Production > 0)
         {
-            AddResources(EResource.Production, resources.Production, origin);
+            AddResources(EResource.Production, resources.Production, origin, slow);
         }
         if (resources.People > 0)
         {
-            AddResources(EResource.People, resources.People, origin);
+            AddResources(EResource.People, resources.People, origin, slow);
         }
         if (resources.Science > 0)
         {
-            AddResources(EResource.Science, resources.Science, origin);
+            AddResources(EResource.Science, resources.Science, origin, slow);
         }
     }
 
@@ -101,9 +101,9 @@ public class ResourcesController : MonoBehaviour
         int people = res.GetAmount(EResource.People);
         int science = res.GetAmount(EResource.Science);
         int production = res.GetAmount(EResource.Production);
-        return RemoveResources(EResource.People, people, origin, true) &
-               RemoveResources(EResource.Science, science, origin, true) &
-               RemoveResources(EResource.Production, production, origin, true);
+        return RemoveResources(EResource.People, people, origin, true, slow) &
+               RemoveResources(EResource.Science, science, origin, true, slow) &
+               RemoveResources(EResource.Production, production, origin, true, slow);
     }
 
     /// <summary>

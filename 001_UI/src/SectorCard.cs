@@ -92,7 +92,7 @@ public class SectorCard : TimedCard
     }
 
     /// <summary>
-    /// The coins are already paid: the price must match exactly, and then rises for the next buyer.
+    /// The coins are already paid: they must cover the price, which then rises for the next buyer.
     /// A zone increase is at once; a card is built over its upgrade time, pausing production.
     /// </summary>
     public override void StartUpgrading(Resources resources, int id)

@@ -185,11 +185,18 @@ public class SettingsManager : MonoBehaviour {
         RefreshLanguages.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = "please wait";
         LocalizationManager.Sources[0].Import_Google(true, false);
 
-        // A new handler is added on every call, so repeated refreshes each update the label.
-        LocalizationManager.Sources[0].Event_OnSourceUpdateFromGoogle += (LanguageSourceData source, bool success, string message) => {
-            Debug.Log("msg " + message);
-            RefreshLanguages.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = "done " + message;
-        };
+        // One handler at a time, removed again when the menu goes.
+        LocalizationManager.Sources[0].Event_OnSourceUpdateFromGoogle -= OnSourceUpdateFromGoogle;
+        LocalizationManager.Sources[0].Event_OnSourceUpdateFromGoogle += OnSourceUpdateFromGoogle;
+    }
+
+    void OnSourceUpdateFromGoogle(LanguageSourceData source, bool success, string message) {
+        Debug.Log("msg " + message);
+        RefreshLanguages.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = "done " + message;
+    }
+
+    void OnDestroy() {
+        LocalizationManager.Sources[0].Event_OnSourceUpdateFromGoogle -= OnSourceUpdateFromGoogle;
     }
 
     public void Close() {

@@ -35,6 +35,10 @@ public class SteamManager : MonoBehaviour {
 	
 	protected SteamAPIWarningMessageHook_t m_SteamAPIWarningMessageHook;
 
+	// Held here so the callback objects live until their replies are dispatched.
+	private Callback<UserStatsReceived_t> _userStatsReceived;
+	private CallResult<GlobalStatsReceived_t> _globalStatsResult;
+
     [AOT.MonoPInvokeCallback(typeof(SteamAPIWarningMessageHook_t))] 
     protected static void SteamAPIDebugTextHook(int nSeverity, System.Text.StringBuilder pchDebugText) {
 	    Debug.LogWarning(pchDebugText);
@@ -125,9 +129,9 @@ public class SteamManager : MonoBehaviour {
 	    }
 	    // Registered before the request so the reply is caught. Replies are dispatched only by
 	    // RunCallbacks in Update.
-	    var stats = Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
+	    _userStatsReceived = Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
 	    var isRequested = SteamUserStats.RequestCurrentStats();
-	    Debug.Log( "Steam RequestCurrentStats success:" + isRequested + " recieved:" + stats);
+	    Debug.Log( "Steam RequestCurrentStats success:" + isRequested + " recieved:" + _userStatsReceived);
 	    
 	    // Failed paths return before this line, so only a fully successful start blocks a second
 	    // initialization.
@@ -145,10 +149,10 @@ public class SteamManager : MonoBehaviour {
 	    {
 		    _userId = pCallback.m_steamIDUser;
 		    Debug.Log("user info recieved:" + pCallback.m_steamIDUser);
-		    var globalStatsResult = CallResult<GlobalStatsReceived_t>.Create(OnGlobalStatsReceived);
+		    _globalStatsResult = CallResult<GlobalStatsReceived_t>.Create(OnGlobalStatsReceived);
 		    // The argument is the number of days of global history requested.
 		    SteamAPICall_t handle = SteamUserStats.RequestGlobalStats(1);
-		    globalStatsResult.Set(handle);
+		    _globalStatsResult.Set(handle);
 	    }
     }
     
@@ -186,6 +190,9 @@ public class SteamManager : MonoBehaviour {
 
     public static void ResetAchievements()
     {
+	    if ((UnityEngine.Object)SteamManager.s_instance == (UnityEngine.Object)null || !SteamManager.s_instance.m_bInitialized)
+		    return;
+
 	    // Passing true clears achievements as well as stats.
 	    SteamUserStats.ResetAllStats(true);
     }
@@ -275,6 +282,9 @@ public class SteamManager : MonoBehaviour {
     
     public static void ShowAchievements()
     {
+	    if ((UnityEngine.Object)SteamManager.s_instance == (UnityEngine.Object)null || !SteamManager.s_instance.m_bInitialized)
+		    return;
+
 	    SteamFriends.ActivateGameOverlayToUser("achievements", _userId);
     }
     

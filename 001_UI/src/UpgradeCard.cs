@@ -125,7 +125,7 @@ public class UpgradeCard : TimedCard
     }
 
     /// <summary>
-    /// The coins are already paid: the price must match exactly, and then rises for the next buyer.
+    /// The coins are already paid: they must cover the price, which then rises for the next buyer.
     /// </summary>
     public override void StartUpgrading(Resources resources, int id)
     {

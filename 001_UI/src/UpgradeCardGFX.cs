@@ -171,6 +171,7 @@ public class UpgradeCardGFX : MonoBehaviour
         // A card without a star renderer never shows a star.
         if (star == null) return;
 
+        star.gameObject.SetActive(true);
         star.transform.DOKill();
         _starSequence?.Kill();
         star.transform.DOScale(1f, 0.1f).SetEase(Ease.OutSine).OnComplete(() =>

@@ -6,6 +6,7 @@ namespace UI
     {
         private Vector3 _startPos;
         private Vector3 _lastInput;
+        private bool _pressed;
         private Vector2 _startSize;
 
         public int HasInput;
@@ -41,6 +42,7 @@ namespace UI
             if (begun && boxCollider.OverlapPoint(inputHUD))
             {
                 _lastInput = inputHUD;
+                _pressed = true;
                 transform.localPosition = _startPos + 4f * Vector3.down;
                 spriteRenderer.color = selectedColor;
                 return false;
@@ -50,9 +52,11 @@ namespace UI
             {
                 transform.localPosition = _startPos;
                 spriteRenderer.color = defaultColor;
-                // A release more than 50 units from the press point restores the button without
-                // selecting it.
-                if (Vector3.Distance(_lastInput, inputHUD) > 50f) return false;
+                // A release not preceded by a press on this button, or more than 50 units from the
+                // press point, restores the button without selecting it.
+                bool pressed = _pressed;
+                _pressed = false;
+                if (!pressed || Vector3.Distance(_lastInput, inputHUD) > 50f) return false;
                 if (boxCollider.bounds.Contains(inputHUD))
                 {
                     Select();
