@@ -31,7 +31,7 @@ public class EncFillContent : MonoBehaviour
         _tippointsButtons = new Dictionary<int, Button>();
 
         SaveManager.LoadProfileIfNeeded();
-        List<int> _discoveredCards = new List<int>(SaveManager.DiscoveredCards);
+        List<int> _discoveredCards = SaveManager.DiscoveredCards;
 
         ShowDiscovered(_discoveredCards);
 
@@ -59,14 +59,15 @@ public class EncFillContent : MonoBehaviour
         disc_categorized.Add(ESectorType.People, new List<UpgradeCardSO>());
         disc_categorized.Add(ESectorType.Science, new List<UpgradeCardSO>());
 
-        // This removes from the list passed in, which is a copy of the save manager's discovered
-        // list when called from Start.
-        if (discovered.Contains(121) && discovered.Contains(122))
+        // Only the shown list leaves card 121 out; the list passed in, which is the save manager's
+        // discovered list when called from Start, keeps it and counts it as found.
+        List<int> shown = new List<int>(discovered);
+        if (shown.Contains(121) && shown.Contains(122))
         {
-            discovered.Remove(121); // don't need to show up science solar panels if you have space solar panels!
+            shown.Remove(121); // don't need to show up science solar panels if you have space solar panels!
         }
 
-        foreach (int d in discovered)
+        foreach (int d in shown)
         {
             UpgradeCardSO card = Data.Cards.FirstOrDefault(c => c.Id == d);
             // Ids with no matching card data are skipped; this lets ShowAll pass a plain range of
@@ -113,10 +114,10 @@ public class EncFillContent : MonoBehaviour
             }
 
             // Counts the sector's cards not in the discovered list for the status row; sectorData
-            // must exist for every sector in the dictionary. Card 121, left out for 122, is found.
+            // must exist for every sector in the dictionary.
             foreach (UpgradeCardSO card in sectorData.Cards)
             {
-                if (!discovered.Contains(card.Id) && !(card.Id == 121 && discovered.Contains(122)))
+                if (!discovered.Contains(card.Id))
                     missingCardsNum++;
             }
 
