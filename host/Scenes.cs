@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The scenes the code loads by name, and the assets they share: the card tables and settings of
-/// 001_UI/data read into the ScriptableObjects through the project's own import methods.
+/// data read into the ScriptableObjects through the project's own import methods.
 /// </summary>
 public static class Scenes
 {
