@@ -107,8 +107,7 @@ public class CardUpgradeDock : MonoBehaviour
                 break;
 
             default:
-                var tmpSize = data.Length * CardWidth + Padding * (data.Length - 1);
-                wholeSize = tmpSize;
+                wholeSize = data.Length * CardWidth + Padding * (data.Length - 1);
                 break;
         }
 

@@ -47,7 +47,7 @@ public class EmissionParticles : MonoBehaviour
         for (int i = 0; i < num; i++)
         {
             // Particles are siblings of this object, so they do not follow its transform.
-            _particleObjects[i] = Instantiate(ParticlePrefab, transform.parent).gameObject;
+            _particleObjects[i] = Instantiate(ParticlePrefab, transform.parent);
             _particleObjects[i].SetActive(false);
             _particleRenderers[i] = _particleObjects[i].GetComponent<SpriteRenderer>();
             // Every pooled particle gets the same sorting order, 99 + pool size.

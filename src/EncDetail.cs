@@ -236,14 +236,12 @@ public class EncDetail : MonoBehaviour
     {
         // landscape check
         float screenAspect = (float)Screen.width / Screen.height;
-        float adj_factor = 1.0f;
-
-        adj_factor = 0.77f;
+        float adj_factor = 0.77f;
 
         if (screenAspect < ReferenceResolution.x / ReferenceResolution.y)
         {
             float wratio = ReferenceResolution.y / Screen.height;
-            float scale = ((float)Screen.width) / ReferenceResolution.x * wratio * adj_factor;
+            float scale = Screen.width / ReferenceResolution.x * wratio * adj_factor;
             transform.localScale = Vector3.one * scale;
         }
         else

@@ -72,16 +72,14 @@ public class EncDetailGeneral : MonoBehaviour
     {
         // landscape check
         float screenAspect = (float)Screen.width / Screen.height;
-        float adj_factor = 1.0f;
-
-        adj_factor = 0.77f;
+        float adj_factor = 0.77f;
 
         // Narrower than 16:9 shrinks the panel in proportion to width. Example: 1440x1080 gives
         // 1440/1920 * 1080/1080 * 0.77 = 0.5775.
         if (screenAspect < ReferenceResolution.x / ReferenceResolution.y)
         {
             float wratio = ReferenceResolution.y / Screen.height;
-            float scale = ((float)Screen.width) / ReferenceResolution.x * wratio * adj_factor;
+            float scale = Screen.width / ReferenceResolution.x * wratio * adj_factor;
             transform.localScale = Vector3.one * scale;
         }
         else

@@ -31,9 +31,7 @@ public class EncFillContent : MonoBehaviour
         _tippointsButtons = new Dictionary<int, Button>();
 
         SaveManager.LoadProfileIfNeeded();
-        List<int> _discoveredCards = SaveManager.DiscoveredCards;
-
-        ShowDiscovered(_discoveredCards);
+        ShowDiscovered(SaveManager.DiscoveredCards);
 
         // Inset the left edge by the safe area so the list stays clear of screen cutouts.
         SetLeft(GetComponent<RectTransform>(), Screen.safeArea.x);
@@ -163,9 +161,8 @@ public class EncFillContent : MonoBehaviour
 
             // The card and sector are captured by the listeners; later buttons overwrite an entry
             // with the same id in _buttons.
-            UpgradeCardSO passCard = card;
             Button itemButton = item.GetComponent<Button>();
-            itemButton.onClick.AddListener(() => Detail.ShowCard(passCard, sector, discovered));
+            itemButton.onClick.AddListener(() => Detail.ShowCard(card, sector, discovered));
             itemButton.onClick.AddListener(() =>
             {
                 // Pressing card 100 more than 12 times in a row shows every card; any other card

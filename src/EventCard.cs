@@ -188,8 +188,7 @@ public class EventCard : TimedCard
     /// </summary>
     private bool CallEventEffect(CardSpecialEffect specialEffect, bool solved = false)
     {
-        EEffectType type = specialEffect.Type;
-        switch (type)
+        switch (specialEffect.Type)
         {
             case EEffectType.AddResource:
                 _gameManager.Resources.AddResources(specialEffect.TargetResource, transform, true);

@@ -95,7 +95,6 @@ public class GreyScaleGroup : MonoBehaviour
         // Weighted luminance; pure red (1,0,0) gives a grey of 0.3.
         float Value = Vector3.Dot(new Vector3(c.r,c.g,c.b), new Vector3(0.3f, 0.59f, 0.11f));
         // Alpha is kept; saturation 0 returns the grey, 1 the original colour.
-        Color Result = Color.Lerp(new Color(Value, Value, Value, c.a), c, saturation);
-        return Result;
+        return Color.Lerp(new Color(Value, Value, Value, c.a), c, saturation);
     }
 }

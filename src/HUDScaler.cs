@@ -85,9 +85,7 @@ public class HUDScaler : MonoBehaviour
         {
             float heightScale = (ReferenceResolution.y / Screen.height);
 
-            float scale = ((Screen.width/ReferenceResolution.x) * heightScale);
-            
-            _screenScale = scale;
+            _screenScale = ((Screen.width/ReferenceResolution.x) * heightScale);
         }
         else
         {

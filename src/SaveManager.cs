@@ -154,8 +154,7 @@ public class SaveManager
             {
                 using (FileStream fs = File.Open(SaveFilePath, FileMode.Open))
                 {
-                    var data = (SaveFile)_formatter.Deserialize(fs);
-                    return data;
+                    return (SaveFile)_formatter.Deserialize(fs);
                 }
             }
             catch (Exception ex)

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Numerics;
 using I2.Loc;
 using UnityEngine;
-using Vector2 = UnityEngine.Vector2;
-using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Group of board grid slots with a highlight sized around them; slot order matters for growth.
@@ -84,11 +81,11 @@ public class SectorActiveArea
     {
         //add new row below
         var lastCord = Places[^1];
-        int x = lastCord.x - 2, y = (int)lastCord.y - 1;
+        int x = lastCord.x - 2, y = lastCord.y - 1;
         AddPlace(x, y);
-        x = lastCord.x - 1; y = (int)lastCord.y - 1;
+        x = lastCord.x - 1; y = lastCord.y - 1;
         AddPlace(x, y);
-        x = lastCord.x; y = (int)lastCord.y - 1;
+        x = lastCord.x; y = lastCord.y - 1;
         AddPlace(x, y);
     }
 

@@ -190,7 +190,7 @@ public class SteamManager : MonoBehaviour {
 
     public static void ResetAchievements()
     {
-	    if ((UnityEngine.Object)SteamManager.s_instance == (UnityEngine.Object)null || !SteamManager.s_instance.m_bInitialized)
+	    if (SteamManager.s_instance == null || !SteamManager.s_instance.m_bInitialized)
 		    return;
 
 	    // Passing true clears achievements as well as stats.
@@ -199,7 +199,7 @@ public class SteamManager : MonoBehaviour {
     
     public static void UnlockAchievement(String achievementcode)
     { 
-		    if ((UnityEngine.Object)SteamManager.s_instance == (UnityEngine.Object) null)
+		    if (SteamManager.s_instance == null)
 			    return;
 
 		    if (!SteamManager.s_instance.m_bInitialized)
@@ -216,7 +216,7 @@ public class SteamManager : MonoBehaviour {
     
     public static void SetStat(String statecode, int value)
     {
-	    if ((UnityEngine.Object)SteamManager.s_instance == (UnityEngine.Object) null)
+	    if (SteamManager.s_instance == null)
 		    return;
 
 	    if (!SteamManager.s_instance.m_bInitialized)
@@ -236,7 +236,7 @@ public class SteamManager : MonoBehaviour {
     
     public static void SetStat(String statecode, float value)
     {
-	    if ((UnityEngine.Object)SteamManager.s_instance == (UnityEngine.Object) null)
+	    if (SteamManager.s_instance == null)
 		    return;
 
 	    if (!SteamManager.s_instance.m_bInitialized)
@@ -250,7 +250,7 @@ public class SteamManager : MonoBehaviour {
 
     public static void SetGlobalStat(String statecode, int value)
     {
-	    if ((UnityEngine.Object)SteamManager.s_instance == (UnityEngine.Object) null)
+	    if (SteamManager.s_instance == null)
 		    return;
 
 	    if (!SteamManager.s_instance.m_bInitialized)
@@ -268,7 +268,7 @@ public class SteamManager : MonoBehaviour {
 
     
     public static void SaveStats() {
-	    if ((UnityEngine.Object) SteamManager.s_instance == (UnityEngine.Object) null)
+	    if (SteamManager.s_instance == null)
 		    return;
 
 	    if (!SteamManager.s_instance.m_bInitialized)
@@ -282,7 +282,7 @@ public class SteamManager : MonoBehaviour {
     
     public static void ShowAchievements()
     {
-	    if ((UnityEngine.Object)SteamManager.s_instance == (UnityEngine.Object)null || !SteamManager.s_instance.m_bInitialized)
+	    if (SteamManager.s_instance == null || !SteamManager.s_instance.m_bInitialized)
 		    return;
 
 	    SteamFriends.ActivateGameOverlayToUser("achievements", _userId);

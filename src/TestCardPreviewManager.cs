@@ -58,8 +58,7 @@ public class TestCardPreviewManager : MonoBehaviour
             var go = Instantiate(EventCard.gameObject, transform);
             // Column is i mod numPerLine and rows grow downward. With 25 per line, i 27 lands at
             // column 2, row 1, that is (2 × gapx, −gapy).
-            var v3 = new Vector3(i % numF * gapx, -Mathf.Floor((float) i / numF) * gapy, 0);
-            go.transform.position = v3;
+            go.transform.position = new Vector3(i % numF * gapx, -Mathf.Floor(i / numF) * gapy, 0);
             
             var eventCard = (go.GetComponent<EventCard>());
             eventCard.InitWithData(card);
@@ -106,8 +105,7 @@ public class TestCardPreviewManager : MonoBehaviour
                 var sector = GetSector(card.SectorType);
                 
                 var go = Instantiate(DetailCard.gameObject, transform);
-                var v3 = new Vector3(i % numF * gapx, -Mathf.Floor((float) i / numF) * gapy, 0);
-                go.transform.position = v3;
+                go.transform.position = new Vector3(i % numF * gapx, -Mathf.Floor(i / numF) * gapy, 0);
                 go.GetComponent<UpgradeCardGFX>().InitWithData(card, sector, Colors);
                 i++;
             }   

@@ -65,8 +65,7 @@ public class UpgradeCardUI : BaseInputHandler
         // Only the start of a press counts. Moves and releases are never claimed.
         if (begun)
         {
-            var inputAction = boxCollider.bounds.Contains(inputHUD);
-            if (inputAction)
+            if (boxCollider.bounds.Contains(inputHUD))
             {
                 // Selection goes through the dock by slot index, so the index must match the
                 // dock's own ordering.
