@@ -405,7 +405,7 @@ public class BoardController : BaseInputHandler
             Vector2Int targetSlot =
                 spot.UpgradeCard.IsCardActive() && !targetCardSec.ActiveArea.IsFull()
                     ? targetCardSec.ActiveArea.GetEmptySlot()
-                    : FindEmptyPlaceNear(spot.UpgradeCard.IsCardActive() ? spot.UpgradeCard.Data.SectorType : 0, x, y);
+                    : FindEmptyPlaceNear(spot.UpgradeCard.IsCardActive() ? spot.UpgradeCard.Data.SectorType : ESectorType.None, x, y);
 
             // A draggable occupant is pushed out first and the dropped card then takes (x,y),
             // overwriting the occupant's old entry. A fixed occupant stays put and the dropped

@@ -144,13 +144,13 @@ public class CardUpgradeDock : MonoBehaviour
         // text.
         if (data.Length == 1)
         {
-            if (data[0].Id == -99)
+            if (data[0].Id == SectorCard.ZoneIncreaseID)
             {
                 LocalizedString sectorIncrease = "sector_zone_increase";
                 upgradeHeader.text = sectorIncrease;
             }
 
-            if (data[0].Id == -98)
+            if (data[0].Id == UpgradeCard.RandomUpgradeID)
             {
                 LocalizedString sectorIncrease = "random_incubator_card";
                 upgradeHeader.text = sectorIncrease;
@@ -253,7 +253,7 @@ public class CardUpgradeDock : MonoBehaviour
         // Shows the warning and moves the confirm button only if the sector is full, the card ID
         // is not -99, and the card does not replace another.
         if (_gameManager.IsSectorFull(_upgradeCards[index].GetSector()) 
-            && _upgradeCards[index].GetID() != -99
+            && _upgradeCards[index].GetID() != SectorCard.ZoneIncreaseID
             && !_replacedByUpgrade)
         {
             LocalizedString noSpace = "no_space";

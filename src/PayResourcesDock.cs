@@ -208,7 +208,7 @@ public class PayResourcesDock : MonoBehaviour
             // An id of -99 from the upgrade dock selects the label for increasing instead of
             // creating.
             LocalizedString text =
-                (_leftInfoPanel.CardUpgradeDock.CurrentlySelectedID() == -99)
+                (_leftInfoPanel.CardUpgradeDock.CurrentlySelectedID() == SectorCard.ZoneIncreaseID)
                     ? "increase_button"
                     : "create_button";
             confirmButtonText.text = text;

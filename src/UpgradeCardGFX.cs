@@ -112,7 +112,7 @@ public class UpgradeCardGFX : MonoBehaviour
 
         // Cards with Id -98 or -99 use the stripped-down special layout. The offsets add to the
         // current positions.
-        if (data.Id == -98 || data.Id == -99)
+        if (data.Id == UpgradeCard.RandomUpgradeID || data.Id == SectorCard.ZoneIncreaseID)
         {
             illustration.transform.localPosition += Vector3.down * 50f;
             backgroundDetail1.gameObject.SetActive(false);
