@@ -272,8 +272,8 @@ public class BoardController : BaseInputHandler
         }
 
         // AddToGrid decides the final slot and sector membership; the card is then tweened there.
-        Vector3 targetAABB = AddToGrid(_cardDragged, _cardDragged.transform.position);
-        _cardDragged.transform.DOMove(targetAABB, 0.1f);
+        Vector3 targetPos = AddToGrid(_cardDragged, _cardDragged.transform.position);
+        _cardDragged.transform.DOMove(targetPos, 0.1f);
         DragInProgress = false;
         _cardDragged = null;
     }
@@ -319,7 +319,7 @@ public class BoardController : BaseInputHandler
     {
         float extraSectorPadSize = Utility.ExtraSectorPadSize;
         var secondSectorStartPos = -(_gridSizeX + extraSectorPadSize) / 2f;
-        var thirdSectorStartPos = 3f * _gridSizeX + extraSectorPadSize;
+        var sectorWidth = 3f * _gridSizeX + extraSectorPadSize;
 
         var targetx = target.x;
 
@@ -332,7 +332,7 @@ public class BoardController : BaseInputHandler
         {
             if (targetx > secondSectorStartPos)
             {
-                if (targetx < secondSectorStartPos + thirdSectorStartPos)
+                if (targetx < secondSectorStartPos + sectorWidth)
                 {
                     x = Mathf.Clamp(Mathf.RoundToInt((targetx) / _gridSizeX), 0, 2);
                 }
@@ -343,7 +343,7 @@ public class BoardController : BaseInputHandler
             }
             else
             {
-                if (targetx > secondSectorStartPos - thirdSectorStartPos)
+                if (targetx > secondSectorStartPos - sectorWidth)
                 {
                     x = Mathf.Clamp(Mathf.RoundToInt((targetx + extraSectorPadSize) / _gridSizeX), -3, -1);
                 }
@@ -366,13 +366,13 @@ public class BoardController : BaseInputHandler
     public Vector3 GetPos(int gridX, int gridY)
     {
         float gap = Utility.ExtraSectorPadSize;
-        var AABB = new Vector3(gridX * _gridSizeX - 3f * gap, gridY * _gridSizeY);
+        var pos = new Vector3(gridX * _gridSizeX - 3f * gap, gridY * _gridSizeY);
         // Columns are grouped in threes; each group adds one gap. With integer division, columns
         // 0..2 get no shift, 3..5 get +gap, -3..-1 get -gap, -6..-4 get -2gap, ≤-7 get -3gap and
         // ≥6 get +2gap.
         int sectorIndex = (gridX + 9) / 3;
         sectorIndex = Mathf.Clamp(sectorIndex, 0, 5);
-        return AABB + sectorIndex * gap * Vector3.right;
+        return pos + sectorIndex * gap * Vector3.right;
     }
 
 
@@ -440,9 +440,9 @@ public class BoardController : BaseInputHandler
     {
         _grid[gridx + _gridOffsetX, gridy + _gridOffsetY].UpgradeCard = card;
 
-        var targetAABB = GetPos(gridx, gridy);
+        var targetPos = GetPos(gridx, gridy);
 
-        card.transform.position = targetAABB;
+        card.transform.position = targetPos;
 
         SectorCard targetSector = _gameManager.GetSectorByType(card.Data.SectorType);
         if (targetSector.ActiveArea.IsPlaceInArea(new Vector2Int(gridx, gridy)))
@@ -480,7 +480,7 @@ public class BoardController : BaseInputHandler
     private Vector3 MoveCardToCoords(UpgradeCard card, int gridx, int gridy)
     {
         _grid[gridx + _gridOffsetX, gridy + _gridOffsetY].UpgradeCard = card;
-        var targetAABB = GetPos(gridx, gridy);
+        var targetPos = GetPos(gridx, gridy);
 
         SectorCard targetSector = _gameManager.GetSectorByType(card.Data.SectorType);
         bool isInSector = targetSector.IsCardInSector(card);
@@ -503,17 +503,17 @@ public class BoardController : BaseInputHandler
             // have been seen.
             if (!_gameManager.TutorialManager.DestroyTutorialSeen())
             {
-                _gameManager.TutorialManager.StartDestroyTutorial(targetAABB);
+                _gameManager.TutorialManager.StartDestroyTutorial(targetPos);
             }
 
             if (GameSettings.HardcoreModeOn && !_gameManager.TutorialManager.HCDestroyTutorialSeen())
             {
-                _gameManager.TutorialManager.StartHCDestroyTutorial(targetAABB);
+                _gameManager.TutorialManager.StartHCDestroyTutorial(targetPos);
             }
         }
 
 
-        return targetAABB;
+        return targetPos;
     }
 
 

@@ -145,8 +145,8 @@ public class CameraMovement : BaseInputHandler
 
         // The depth is the camera's distance to the z = 0 plane, so the point is unprojected onto
         // the board.
-        Vector3 inputPosWorld = new Vector3(inputPos.x, inputPos.y, -transform.position.z);
-        Vector3 inputWorldSpace = _camera.ScreenToWorldPoint(inputPosWorld);
+        Vector3 inputScreenPos = new Vector3(inputPos.x, inputPos.y, -transform.position.z);
+        Vector3 inputWorldSpace = _camera.ScreenToWorldPoint(inputScreenPos);
 
         if (begun)
         {
@@ -160,7 +160,7 @@ public class CameraMovement : BaseInputHandler
         {
             Vector3 inertiaDirection = _lastInputPosition - inputWorldSpace;
             PanCamera(inertiaDirection);
-            _lastInputPosition = _camera.ScreenToWorldPoint(inputPosWorld);
+            _lastInputPosition = _camera.ScreenToWorldPoint(inputScreenPos);
             handledInput = true;
             _lastPanTime = Time.time;
         }

@@ -66,14 +66,14 @@ public class CardSnapshotUtil : MonoBehaviour
     {
         var mat = pref.material;
         
-        int fadePropertyID = Shader.PropertyToID("_BurnRadius");
+        int burnRadiusID = Shader.PropertyToID("_BurnRadius");
         // The radius grows over 4 s; the glow fade starts after 1 s, so the two overlap.
-        DOTween.To(() => mat.GetFloat(fadePropertyID), (a) => mat.SetFloat(fadePropertyID, a), 11f, 4f);
+        DOTween.To(() => mat.GetFloat(burnRadiusID), (a) => mat.SetFloat(burnRadiusID, a), 11f, 4f);
 
         yield return new WaitForSeconds(1f);
         
-        int fadePropertyID2 = Shader.PropertyToID("_FullGlowDissolveFade");
-        DOTween.To(() => mat.GetFloat(fadePropertyID2), (a) => mat.SetFloat(fadePropertyID2, a), 0f, 2f).OnComplete(() =>
+        int glowFadeID = Shader.PropertyToID("_FullGlowDissolveFade");
+        DOTween.To(() => mat.GetFloat(glowFadeID), (a) => mat.SetFloat(glowFadeID, a), 0f, 2f).OnComplete(() =>
         {
             Destroy(pref.gameObject);
         });

@@ -152,8 +152,8 @@ public class CardUpgradeDock : MonoBehaviour
 
             if (data[0].Id == UpgradeCard.RandomUpgradeID)
             {
-                LocalizedString sectorIncrease = "random_incubator_card";
-                upgradeHeader.text = sectorIncrease;
+                LocalizedString randomCardHeader = "random_incubator_card";
+                upgradeHeader.text = randomCardHeader;
             }
 
             upgradeHeader.transform.localPosition = _upgradeHeaderPos;

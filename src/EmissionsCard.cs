@@ -138,11 +138,11 @@ public class EmissionsCard : CardBase
 
     public void AddEmission(Vector3 from, int amount)
     {
-        int currentTemp = CurrentEmissions;
+        int emissionsBefore = CurrentEmissions;
         CurrentEmissions += amount;
         // Uses the change actually applied after clamping. Example: at 50, adding -200 gives -50,
         // not -200.
-        int emissionsAdded = CurrentEmissions - currentTemp;
+        int emissionsAdded = CurrentEmissions - emissionsBefore;
 
         // Only changes of 150 or more shake the camera.
         if (Mathf.Abs(emissionsAdded) > 149)

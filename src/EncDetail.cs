@@ -52,8 +52,8 @@ public class EncDetail : MonoBehaviour
 
         // The entry text key comes from the name key by swapping "card_name" for "card_enc_entry",
         // so both keys have to follow that pattern.
-        LocalizedString name = data.NameLocKey.Replace("card_name", "card_enc_entry");
-        sb.AppendLine(name);
+        LocalizedString entry = data.NameLocKey.Replace("card_name", "card_enc_entry");
+        sb.AppendLine(entry);
 
         string t = sb.ToString();
         // Skip re-animating when the same card is shown again.
@@ -240,8 +240,8 @@ public class EncDetail : MonoBehaviour
 
         if (screenAspect < ReferenceResolution.x / ReferenceResolution.y)
         {
-            float wratio = ReferenceResolution.y / Screen.height;
-            float scale = Screen.width / ReferenceResolution.x * wratio * adj_factor;
+            float heightScale = ReferenceResolution.y / Screen.height;
+            float scale = Screen.width / ReferenceResolution.x * heightScale * adj_factor;
             transform.localScale = Vector3.one * scale;
         }
         else

@@ -78,8 +78,8 @@ public class EncDetailGeneral : MonoBehaviour
         // 1440/1920 * 1080/1080 * 0.77 = 0.5775.
         if (screenAspect < ReferenceResolution.x / ReferenceResolution.y)
         {
-            float wratio = ReferenceResolution.y / Screen.height;
-            float scale = Screen.width / ReferenceResolution.x * wratio * adj_factor;
+            float heightScale = ReferenceResolution.y / Screen.height;
+            float scale = Screen.width / ReferenceResolution.x * heightScale * adj_factor;
             transform.localScale = Vector3.one * scale;
         }
         else

@@ -182,7 +182,7 @@ public class EncFillContent : MonoBehaviour
             heightSoFar += 67f;
         }
 
-        void AddGeneralButton(string nametext, string content, int i, List<EventCardSO> tippingPointEvents)
+        void AddGeneralButton(string nametext, string content, int id, List<EventCardSO> tippingPointEvents)
         {
             GameObject item = Instantiate(ItemPrefab, transform);
 
@@ -198,7 +198,7 @@ public class EncFillContent : MonoBehaviour
 
             heightSoFar += 67;
 
-            _tippointsButtons[i] = itemButton;
+            _tippointsButtons[id] = itemButton;
         }
 
         void AddRowDiscoverMore(int missingCardsNum, ESectorType sector, bool noCards)

@@ -81,11 +81,11 @@ public class EncScroller : MonoBehaviour
     {
         float z = Cam.WorldToScreenPoint(this.gameObject.transform.position).z;
         var mousePosition = Input.mousePosition;
-        Vector3 startPos = Cam.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, z));
+        Vector3 mouseWorldPos = Cam.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, z));
 
         // Offset is relative to where the drag began, so the list moves with the pointer instead
         // of jumping to it.
-        var targetY = Mathf.Clamp(_dragStartY + startPos.y - _dragStartMouseY, 0, _maxY);
+        var targetY = Mathf.Clamp(_dragStartY + mouseWorldPos.y - _dragStartMouseY, 0, _maxY);
         
         transform.localPosition = new Vector3(_startX, targetY, 0);
     }
@@ -97,9 +97,9 @@ public class EncScroller : MonoBehaviour
         {
             // Wheel up lowers y; scaling by deltaTime makes each notch move about 200 units at 60
             // fps.
-            float title = scrollInput > 0 ? -12000 : 12000;
-            title *= Time.deltaTime;
-            var targetY = Mathf.Clamp(transform.localPosition.y + title, 0, _maxY);
+            float scrollDelta = scrollInput > 0 ? -12000 : 12000;
+            scrollDelta *= Time.deltaTime;
+            var targetY = Mathf.Clamp(transform.localPosition.y + scrollDelta, 0, _maxY);
         
             transform.localPosition = new Vector3(_startX, targetY, 0);
         }

@@ -66,21 +66,21 @@ public class EventArea : MonoBehaviour
             c.NextTargetPosition = pos;
 
             // move
-            float speed = (Vector2.Distance(c.transform.position, pos) / 2000f);
-            Ease ease = speed > 0.2f ? Ease.OutBack : Ease.InOutSine;
+            float duration = (Vector2.Distance(c.transform.position, pos) / 2000f);
+            Ease ease = duration > 0.2f ? Ease.OutBack : Ease.InOutSine;
 
             // Moving cards are drawn above settled ones, later slots on top, and return to order 1
             // when they land.
             c.SortingGroup.sortingOrder = 10 + i;
             // Kills earlier tweens so a card that moves again goes straight to its new slot.
             c.transform.DOKill();
-            c.transform.DOMove(pos, speed).SetEase(ease).SetDelay(delay).OnComplete(() => c.SortingGroup.sortingOrder = 1);
+            c.transform.DOMove(pos, duration).SetEase(ease).SetDelay(delay).OnComplete(() => c.SortingGroup.sortingOrder = 1);
 
-            c.transform.DOScale(Vector3.one, speed / 2f).SetEase(Ease.OutBack).SetDelay(delay);
+            c.transform.DOScale(Vector3.one, duration / 2f).SetEase(Ease.OutBack).SetDelay(delay);
         }
     }
 
-    public Vector3 GetLatEventPos()
+    public Vector3 GetLastEventPos()
     {
         // Position of the newest card's slot.
         int line = Mathf.FloorToInt((Cards.Count - 1) / 6.0f);

@@ -703,12 +703,12 @@ public class GameManager : MonoBehaviour
                 throw new ArgumentOutOfRangeException();
         }
         
-        EventCard card1 = Instantiate(EventCardPrefab, origin, Quaternion.identity, transform);
-        card1.Init(this, data, spawnInfo);
-        card1.transform.localScale = Vector3.zero;
-        _events.Add(card1);
+        EventCard eventCard = Instantiate(EventCardPrefab, origin, Quaternion.identity, transform);
+        eventCard.Init(this, data, spawnInfo);
+        eventCard.transform.localScale = Vector3.zero;
+        _events.Add(eventCard);
 
-        EventArea.AddEvent(card1);
+        EventArea.AddEvent(eventCard);
 
         if (data.IsGameOver())
         {
@@ -760,11 +760,11 @@ public class GameManager : MonoBehaviour
         {
             if (data.Id == Utility.HungerEventID)
             {
-                TutorialManager.StartPplStarvingTipTutorial(EventArea.GetLatEventPos());
+                TutorialManager.StartPplStarvingTipTutorial(EventArea.GetLastEventPos());
             }
             else
             {
-                TutorialManager.StartEventTipTutorial(EventArea.GetLatEventPos());
+                TutorialManager.StartEventTipTutorial(EventArea.GetLastEventPos());
             }
         }
 
@@ -1174,17 +1174,17 @@ public class GameManager : MonoBehaviour
         // Events are spawned first and their timers restored in a second pass, card by card in
         // spawn order, so copies of a repeatable event each get their own timer.
         int restored = _events.Count;
-        foreach (EventSaveData eventCard in save.Events)
+        foreach (EventSaveData eventSave in save.Events)
         {
-            SpawnEventCard(eventCard.CardId, eventCard.SpawnInfo);
+            SpawnEventCard(eventSave.CardId, eventSave.SpawnInfo);
         }
         // SpawnEventCard skips a non-repeatable ID that is already on the board; a save holds such
         // an ID once, so every saved event has its own card here.
-        foreach (EventSaveData eventCard in save.Events)
+        foreach (EventSaveData eventSave in save.Events)
         {
             EventCard card = _events[restored++];
-            card.CurrentTime = eventCard.Timer;
-            card.EventSpawnInfo = eventCard.SpawnInfo;
+            card.CurrentTime = eventSave.Timer;
+            card.EventSpawnInfo = eventSave.SpawnInfo;
         }
 
         foreach (UpgradeCardPriceIncrease savedIncrease in save.UpgradeCardPriceIncreases)

@@ -78,10 +78,10 @@ public class HUDScaler : MonoBehaviour
 
     private void ChangeResolution()
     {
-        float screenScale = Screen.width / (float)Screen.height;
-        float referenceScale = (ReferenceResolution.x / ReferenceResolution.y);
+        float screenAspect = Screen.width / (float)Screen.height;
+        float referenceAspect = (ReferenceResolution.x / ReferenceResolution.y);
 
-        if (screenScale < referenceScale)
+        if (screenAspect < referenceAspect)
         {
             float heightScale = (ReferenceResolution.y / Screen.height);
 

@@ -39,8 +39,8 @@ public class HudAlignContainer : MonoBehaviour
             // Only when the safe area is narrower than the reference aspect. Scale is (safe width
             // / ref width) * (ref height / safe height); e.g. ref 1920x1080 with safe area
             // 1080x1920 gives 0.5625 * 0.5625 ≈ 0.32.
-            float a = HUDScaler.ReferenceResolution.y / _safeArea.height;
-            scale = _safeArea.width / HUDScaler.ReferenceResolution.x * a;
+            float heightScale = HUDScaler.ReferenceResolution.y / _safeArea.height;
+            scale = _safeArea.width / HUDScaler.ReferenceResolution.x * heightScale;
         }
 
         // Other alignments leave the position unchanged.

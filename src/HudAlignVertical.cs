@@ -23,8 +23,8 @@ public class HudAlignVertical : MonoBehaviour
         if ((safeAreaAspect < HUDScaler.ReferenceResolution.x / HUDScaler.ReferenceResolution.y))
         {
             // Same factor as in the horizontal container.
-            float a = HUDScaler.ReferenceResolution.y / Screen.safeArea.height;
-            scale = Screen.safeArea.width / HUDScaler.ReferenceResolution.x * a;
+            float heightScale = HUDScaler.ReferenceResolution.y / Screen.safeArea.height;
+            scale = Screen.safeArea.width / HUDScaler.ReferenceResolution.x * heightScale;
         }
 
         switch (Align)

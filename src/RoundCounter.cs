@@ -52,10 +52,10 @@ public class RoundCounter : CardBase
         SetProgress(time);
     }
 
-    private void SetProgress(float count, float time = 0)
+    private void SetProgress(float elapsedTime, float time = 0)
     {
         // Clamped so time past the span shows full: span 10 and time 4 give Arc2 216.
-        float percent = Mathf.Clamp01(count / _currentMax);
+        float percent = Mathf.Clamp01(elapsedTime / _currentMax);
         SetProgressPercent(percent, time);
     }
 

@@ -14,7 +14,7 @@ public class ThresholdView : MonoBehaviour
     public void Init(float delay = 0f)
     {
         Card.gameObject.SetActive(true);
-        var origEulerAngle = Card.transform.localRotation;
+        var origRotation = Card.transform.localRotation;
         var origPos = Card.transform.localPosition;
         var origScale = Card.transform.localScale;
         
@@ -22,7 +22,7 @@ public class ThresholdView : MonoBehaviour
         Card.transform.localPosition = Vector3.zero;
         Card.transform.localScale = Vector3.zero;
         
-        Card.transform.DOLocalRotateQuaternion(origEulerAngle, 0.6f).SetEase(Ease.OutBack).SetDelay(delay);
+        Card.transform.DOLocalRotateQuaternion(origRotation, 0.6f).SetEase(Ease.OutBack).SetDelay(delay);
         Card.transform.DOLocalMove(origPos, 0.6f).SetEase(Ease.OutBack).SetDelay(delay);
         Card.transform.DOScale(origScale, 0.6f).SetEase(Ease.OutBack).SetDelay(delay);
     }

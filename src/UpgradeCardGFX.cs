@@ -63,13 +63,13 @@ public class UpgradeCardGFX : MonoBehaviour
         speedArrows.ShowArrows(data.Speed);
 
         // Cards with no further upgrades look up scheme 4, and every other card looks up scheme 0.
-        var numOfUpgrades = 0;
+        var schemeIndex = 0;
         if (data.UpgradesTo == null || data.UpgradesTo.Length == 0)
         {
-            numOfUpgrades = 4;
+            schemeIndex = 4;
         }
         
-        var scheme = colorSchemes.GetScheme(data.SectorType, numOfUpgrades, data.Rarity);
+        var scheme = colorSchemes.GetScheme(data.SectorType, schemeIndex, data.Rarity);
         
         illustration.sprite = data.Sprite == null ? sector.DefaultCardIllustration : data.Sprite;
 

@@ -189,13 +189,13 @@ public class UpgradeCardSO : ScriptableObject
     /// Parses costs like "2I+3P" into Resources: last char is the resource, the rest the amount. A
     /// lone letter means 1, for example "S" is Science 1. Empty input gives an all-zero Resources.
     /// </summary>
-    public static Resources ParseResource(string dataUpgradeCost) {
+    public static Resources ParseResource(string resourceText) {
 
-        Resources world = new Resources();
-        if (string.IsNullOrEmpty(dataUpgradeCost)) {
-            return world;
+        Resources resources = new Resources();
+        if (string.IsNullOrEmpty(resourceText)) {
+            return resources;
         }
-        string[] split = dataUpgradeCost.Split('+');
+        string[] split = resourceText.Split('+');
 
         for (int i = 0; i < split.Length; i++) {
 
@@ -210,8 +210,8 @@ public class UpgradeCardSO : ScriptableObject
                 resourceChar = element[^1];
                 value = 0;
                 // A non-numeric amount logs and leaves the value at 0.
-                if (int.TryParse(element[..^1], out int i1)) {
-                    value = i1;
+                if (int.TryParse(element[..^1], out int amount)) {
+                    value = amount;
                 }
                 else {
                     Debug.LogError("Unrecognized number in cost:" + element);
@@ -225,20 +225,20 @@ public class UpgradeCardSO : ScriptableObject
             // A repeated letter overwrites rather than adds, so "1I+2I" gives Production 2.
             switch (resourceChar) {
                 case 'I':
-                    world.Production = value;
+                    resources.Production = value;
                     break;
                 case 'P':
-                    world.People = value;
+                    resources.People = value;
                     break;
                 case 'S':
-                    world.Science = value;
+                    resources.Science = value;
                     break;
                 default:
                     Debug.LogError("Unrecognized letter in cost:" + element);
                     break;
             }
         }
-        return world;
+        return resources;
     }
     /// <summary>
     /// Ids joined with "+"; any non-integer part throws to the caller.
@@ -248,13 +248,13 @@ public class UpgradeCardSO : ScriptableObject
             return new int[] { int.Parse(val) };
         }
         else {
-            string[] things = val.Split('+');
-            List<int> b = new List<int>();
-            for (int i = 0; i < things.Length; i++) {
-                string item = things[i];
-                b.Add(int.Parse(item));
+            string[] parts = val.Split('+');
+            List<int> ids = new List<int>();
+            for (int i = 0; i < parts.Length; i++) {
+                string item = parts[i];
+                ids.Add(int.Parse(item));
             }
-            return b.ToArray();
+            return ids.ToArray();
         }
     }
     /// <summary>
