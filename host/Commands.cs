@@ -9,9 +9,9 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The player's commands, one a line (a line starting with # is skipped); frames of 0.02 s. NAME is
 /// a GameObject name, NAME:N the N-th active match counting from 1; for tap, drag and scroll "X,Y"
-/// gives a point in screen pixels instead. Besides PLAN.md's commands, "scroll NAME DELTA" turns
-/// the mouse wheel over NAME, "hold NAME SECONDS" presses in place that long, "flick NAME NAME"
-/// drags and lets go while still moving, and "screen WIDTH HEIGHT" resizes the window.
+/// gives a point in screen pixels instead. "scroll NAME DELTA" turns the mouse wheel over NAME,
+/// "hold NAME SECONDS" presses in place that long, "flick NAME NAME" drags and lets go while still
+/// moving, and "screen WIDTH HEIGHT" resizes the window.
 /// </summary>
 public static class Commands
 {
