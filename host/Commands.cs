@@ -39,7 +39,7 @@ public static class Commands
                 Frames(1);
                 break;
             case "wait":
-                Frames(Seconds(rest));
+                Frames(FramesFor(rest));
                 break;
             case "tap":
                 Tap(rest);
@@ -51,7 +51,7 @@ public static class Commands
                 Drag(args[0], args[1], true);
                 break;
             case "hold":
-                Hold(args[0], Seconds(args[1]));
+                Hold(args[0], FramesFor(args[1]));
                 break;
             case "screen":
                 Screen.SetResolution(int.Parse(args[0]), int.Parse(args[1]), false);
@@ -97,7 +97,7 @@ public static class Commands
         }
     }
 
-    private static int Seconds(string seconds)
+    private static int FramesFor(string seconds)
     {
         return (int)Math.Round(float.Parse(seconds, CultureInfo.InvariantCulture) / FrameTime);
     }
